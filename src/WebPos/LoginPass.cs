@@ -1,0 +1,95 @@
+using System;
+using System.Threading;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Collections.Generic;
+
+namespace App
+{
+	/***********************************************************************/
+	public sealed partial class ItemListControl : UserControl
+	{
+		/*******************************************************************/
+		private SynchronizationContext Ctx = null;
+		private System.ComponentModel.IContainer components;
+		private TextBox LargeLabelEx;
+		private FlowLayoutPanel Panel;
+
+		/*******************************************************************/
+		public ItemListControl() : base()
+		{
+			InitializeComponent();
+
+			Utils.AddBeep(this, !Doings.IsPrintMode());
+			Utils.SetDigitalFont(this, !Doings.IsTouchMode());
+		}
+
+		/*******************************************************************/
+		public void SetSyncContext(SynchronizationContext context)
+		{
+			Ctx = context;
+		}
+
+		/*******************************************************************/
+		public string GetText()
+		{
+			return LargeLabelEx.Text;
+		}
+
+		/*******************************************************************/
+		public void SetText(string s)
+		{
+			LargeLabelEx.Text = !string.IsNullOrEmpty(s) ? s.Trim(Convert.ToChar(WebPosResource.GetInt(7556))) : "";
+		}
+
+		/*******************************************************************/
+		public Action<PriceTag> OnClickItem { set; get; }
+
+		/*******************************************************************/
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				if (components != null)
+					components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		/*******************************************************************/
+		private async void LoadItems(List<CardReaderForm.ItemRec> arr, Color color)
+		{
+			await Ctx;
+
+			ClearItems();
+
+			foreach (CardReaderForm.ItemRec rec in arr)
+			{
+				bool found = false;
+
+				foreach (var it in Panel.Controls)
+				{
+					PriceTag item = it as PriceTag;
+
+					if (item.IdNo == rec.Id)
+					{
+						found = true;
+						break;
+					}
+				}
+
+				if (!found)
+				{
+					var it = new PriceTag(Ctx);
+					it.IdNo = rec.Id;
+					it.SetNameText(rec.Code);
+					it.SetValueText(rec.Name);
+					it.Unit = rec.Unit;
+					it.SetNameColor(color);
+					it.OnClickItem = OnClickItem;
+					Panel.Controls.Add(it);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,387 @@
+namespace App {
+	using System;
+	using System.Collections.Generic;
+	using System.ComponentModel;
+	using System.Drawing;
+	using System.IO;
+	using System.Text;
+	using System.Threading;
+	using System.Threading.Tasks;
+	using System.Windows.Forms;
+	using WebPos;
+	using WebPos.Properties;
+	using Timer = System.Threading.Timer;
+
+	public sealed partial class CardReaderForm : Form {
+		private SynchronizationContext syncContext;
+		private bool started;
+		private Timer clockTimer;
+		private DateTime now;
+		private int lastDay = WebPosResource.GetInt(7508);
+		private int lastHour = WebPosResource.GetInt(7512);
+		private int lastMinute = WebPosResource.GetInt(7516);
+		private byte mode;
+		private Timer statusTimer;
+		private bool statusIdle;
+		private uint sequenceNo;
+		private byte[] sessionKey;
+		private SubRec currentCard;
+		private ushort terminalNo;
+		private string pendingText = string.Empty;
+		private string lastInput = string.Empty;
+		private bool readerReady;
+		private bool connected;
+		private bool closing;
+		private byte readerType;
+		private byte posType;
+		private ushort storeId;
+		private decimal amount;
+		private DialogForm amountDialog;
+		private DialogForm totalDialog;
+		private DialogForm messageDialog;
+		private DialogForm confirmDialog;
+		private uint saleId;
+		private short quantity = (short)WebPosResource.GetInt(7520);
+		private decimal rebatePercent;
+		private int pollInterval;
+		private decimal balance;
+		private string accessKey;
+		private QuantityEditor quantityEditor;
+		private ItemListControl itemList;
+		private ItemListControl leftList;
+		private ItemListControl rightList;
+		private Dictionary<ushort, TextPair> itemTexts = new Dictionary<ushort, TextPair>();
+		private IContainer components;
+		private Panel headerPanel;
+		private PictureBox logoBox;
+		private ImageCaption imageCaption;
+		private Panel footerPanel;
+		private Label titleLabel;
+		private Label statusLabel;
+		private Label nameLabel;
+		private Button cancelButton;
+		private Label priceLabel;
+		private Label quantityLabel;
+		private Button minusButton;
+		private Button plusButton;
+		private TextBox inputBox;
+		private Button enterButton;
+		private Label amountCaption;
+		private Label amountLabel;
+		private Label changeCaption;
+		private Label changeLabel;
+		private Button payButton;
+		private Label messageCaption;
+		private Label messageLabel;
+		private Label versionLabel;
+		private Button rebateButton;
+		private Button closeButton;
+		private TextBox dateBox;
+		private TextBox minuteBox;
+		private TextBox hourBox;
+		private TextBox secondBox;
+		private TextBox weekdayBox;
+		private Label hourLabel;
+		private Label minuteLabel;
+
+		public CardReaderForm() {
+			InitializeComponent();
+			syncContext = SynchronizationContext.Current;
+			Text = WebPosKeyResource.GetString(1251) + AppConfig.Version;
+			now = DateTime.Now;
+			InitializeAsync().ConfigureAwait(WebPosResource.GetInt(7524) != 0);
+			pollInterval = Settings.Default.PollInterval;
+			storeId = Settings.Default.StoreId;
+			BackColor = ColorTranslator.FromHtml(Settings.Default.BackgroundColor);
+			Task.Run(new Action(MonitorReader));
+			accessKey = Settings.Default.AccessKey;
+			if (accessKey.Length == 0) {
+				RefreshCardAsync(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(7528));
+				return;
+			}
+			keyPair = new KeyAgreement();
+			keyExchange = new SessionCipher(((IKeyAgreement)keyPair).PublicKey);
+			ClearStatus();
+			ResetDisplay();
+			UploadImageAsync().ConfigureAwait(WebPosResource.GetInt(7532) != 0);
+			StartReader();
+			clockTimer = new Timer(OnClockTick);
+			clockTimer.Change(WebPosResource.GetInt(7536), WebPosResource.GetInt(7540));
+		}
+
+		protected override void Dispose(bool disposing) {
+			if (disposing) {
+				if (components != null) {
+					components.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+
+		private async void RefreshCardAsync(string status, int delayTimeout) {
+			if (statusIdle && status.Length == 0) {
+				return;
+			}
+			await syncContext;
+			if (status.Length == 0) {
+				statusLabel.Visible = WebPosResource.GetInt(11984) != 0;
+				return;
+			}
+			statusLabel.BackColor = status.Substring(WebPosResource.GetInt(11988), WebPosResource.GetInt(11992)) == WebPosKeyResource.GetString(1324) ? InstanceHolder089.GetColor() : InstanceHolder045.GetColor();
+			statusLabel.Text = status.Substring(WebPosResource.GetInt(11996));
+			statusLabel.Visible = WebPosResource.GetInt(12000) != 0;
+			statusLabel.BringToFront();
+			statusLabel.Refresh();
+			if (delayTimeout > WebPosResource.GetInt(12004)) {
+				statusIdle = WebPosResource.GetInt(12008) != 0;
+				statusTimer = new Timer(OnStatusTimeout, null, delayTimeout, WebPosResource.GetInt(12012));
+			}
+		}
+
+		private async void SaveCardAsync(ListItemPanel panel) {
+			if (panel == null) {
+				imageCaption.Clear();
+				messageLabel.Text = "";
+				currentCard = null;
+				return;
+			}
+			uint cardId = panel.Id;
+			byte cardType = HexConverter.ToByte(panel.Values[WebPosResource.GetInt(12032)]);
+			string request = string.Concat(WebPosKeyResource.GetString(6655), cardId, WebPosKeyResource.GetString(874), cardType);
+			await hub.SendAsync(request, null, null, WebPosResource.GetInt(12056));
+		}
+
+		private async void ReaderPollAsync(PriceTag tag) {
+			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Title);
+		}
+
+		private async void LogAsync(PriceTag tag) {
+			rightList.SetText(tag.GetValueText());
+			string request = string.Concat(WebPosKeyResource.GetString(7019), readerType, WebPosKeyResource.GetString(874), tag.Id);
+			await hub.SendAsync(request, null, null, WebPosResource.GetInt(12136));
+		}
+
+		private async void SyncAsync(PriceTag tag) {
+			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Title);
+		}
+
+		private async Task SaveItemAsync(ushort customer, string code, string name) {
+			itemTexts[customer] = new TextPair { Primary = code, Secondary = name };
+			short count = quantity;
+			quantity = (short)WebPosResource.GetInt(12192);
+			decimal price;
+			byte discount;
+			uint itemId = quantityEditor.FindItem(customer, out price, out discount);
+			if (itemId == 0u) {
+				string request = string.Format(WebPosKeyResource.GetString(7032), posType, terminalNo, saleId, customer, count, quantityEditor.GetCount() + WebPosResource.GetInt(12224), currentCard == null ? (uint)WebPosResource.GetInt(12232) : currentCard.Id, amount - quantityEditor.GetTotal());
+				await hub.SendAsync(request, null, null, WebPosResource.GetInt(12240));
+				return;
+			}
+			if (currentCard != null) {
+				decimal lineValue = count * price * (WebPosResource.GetInt(12256) - discount) / new decimal(WebPosResource.GetInt(12260));
+				if (!(amount >= quantityEditor.GetTotal() - lineValue)) {
+					RefreshCardAsync(WebPosKeyResource.GetString(7140), WebPosResource.GetInt(12280));
+					return;
+				}
+			}
+			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7111), itemId, count), null, null, WebPosResource.GetInt(12264));
+		}
+
+		private async void DeviceCountAsync(uint id) {
+			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7225), id), null, null, WebPosResource.GetInt(12304));
+		}
+
+		public struct ItemRec {
+			public ushort Id;
+
+			public string Code;
+
+			public string Name;
+
+			public string Unit;
+		}
+
+		private async void LoadCardDetailsAsync() {
+			if (currentCard == null) {
+				return;
+			}
+			await syncContext;
+			amount = new decimal(WebPosResource.GetInt(12344));
+			messageLabel.Text = WebPosKeyResource.GetString(4344);
+			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(12348));
+			imageCaption.SetText(currentCard.Name);
+			string path = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), DecimalFormatter.Format(currentCard.Filename));
+			if (File.Exists(path)) {
+				imageCaption.SetPictureName(path);
+			} else {
+				imageCaption.SetPictureName(string.Empty);
+				if (currentCard.Filename.Length == 0) {
+					return;
+				}
+				try {
+					string result = await ImageDownloader.DownloadAsync(AppConfig.ServerAddress, AppConfig.ServerKey, Path.GetFileName(path), AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
+					if (result.Length != 0) {
+						imageCaption.SetPictureName(path);
+					}
+				} catch {
+				}
+			}
+			imageCaption.Visible = WebPosResource.GetInt(12380) != 0;
+		}
+
+		private async Task RefreshClockAsync() {
+			if (now.Minute == lastMinute) {
+				return;
+			}
+			await syncContext;
+			int hour = now.Hour;
+			if (hour != lastHour) {
+				lastHour = hour;
+				int displayHour = hour <= WebPosResource.GetInt(12456) ? (hour == 0 ? WebPosResource.GetInt(12464) : hour) : hour - WebPosResource.GetInt(12460);
+				hourBox.Text = displayHour.ToString();
+				if (hub != null) {
+					await hub.SendAsync(WebPosKeyResource.GetString(6226), null, null, WebPosResource.GetInt(12468));
+				}
+			}
+			lastMinute = now.Minute;
+			minuteBox.Text = string.Concat(lastMinute.ToString().PadLeft(WebPosResource.GetInt(12484), (char)WebPosResource.GetInt(12488)), hour < WebPosResource.GetInt(12492) ? WebPosKeyResource.GetString(6244) : WebPosKeyResource.GetString(6237));
+			if (now.Day != lastDay) {
+				lastDay = now.Day;
+				dateBox.Text = TimeFormatter.FormatDate(now);
+				weekdayBox.Text = now.DayOfWeek.ToString().Substring(WebPosResource.GetInt(12496), WebPosResource.GetInt(12500));
+			}
+		}
+
+		private async Task UploadImageAsync() {
+			try {
+				keyPair.Configure((byte)WebPosResource.GetInt(12524), (KeyMode)WebPosResource.GetInt(12528), (byte)WebPosResource.GetInt(12532));
+				byte[] key = keyExchange.CreateKey((byte)WebPosResource.GetInt(12536), (byte)WebPosResource.GetInt(12540));
+				string keyText = HexConverter.ToHex(key);
+				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(6690), keyText), null, null, WebPosResource.GetInt(12544));
+			} catch {
+			}
+		}
+
+		private async void ResetCardAsync(bool soonBack) {
+			await syncContext;
+			currentCard = null;
+			imageCaption.Clear();
+			if (soonBack) {
+				messageLabel.Text = string.Empty;
+			}
+		}
+
+		private async Task NotifyAsync() {
+			await hub.SendAsync(WebPosKeyResource.GetString(6868), null, null, WebPosResource.GetInt(13064));
+		}
+
+		private async void PrintReceiptAsync(string alias, string key) {
+			string request = string.Format(WebPosKeyResource.GetString(6900), alias, CodeEncoder.Encode(Encoding.UTF8.GetBytes(key)), accessKey);
+			await hub.SendAsync(request, null, null, WebPosResource.GetInt(13112));
+		}
+
+		private async void SetBalanceAsync(decimal percent) {
+			rebatePercent = percent;
+			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(6980), currentCard.Id, percent, terminalNo), null, null, WebPosResource.GetInt(13144));
+		}
+
+		private async void AttachHandlerAsync() {
+			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7411), saleId), new Action(OnThankStarted), null, WebPosResource.GetInt(13176));
+		}
+
+		private async void DisconnectAsync() {
+			await SearchAsync();
+		}
+
+		private async Task SearchAsync() {
+			string cardEvent = inputBox.Text.Trim();
+			if (cardEvent.Length <= WebPosResource.GetInt(13232)) {
+				return;
+			}
+			inputBox.Text = string.Empty;
+			inputBox.Focus();
+			if (char.IsDigit(cardEvent[WebPosResource.GetInt(13236)])) {
+				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(7426), cardEvent), null, null, WebPosResource.GetInt(13240));
+			} else {
+				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(7459), cardEvent), null, null, WebPosResource.GetInt(13256));
+			}
+		}
+
+		private async void SubmitAmountAsync(decimal due, decimal value, decimal paid) {
+			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13340) : WebPosResource.GetInt(13336)), currentCard == null ? (uint)WebPosResource.GetInt(13348) : currentCard.Id, due, value, terminalNo, storeId, paid);
+			await hub.SendAsync(request, new Action(OnAmountSubmitted), null, WebPosResource.GetInt(13372));
+		}
+
+		private async void ApplyAmountAsync(decimal due, decimal value) {
+			amountLabel.Text = DecimalFormatter.FormatAmount(value, WebPosResource.GetInt(13404), WebPosResource.GetInt(13408) != 0, WebPosResource.GetInt(13412) != 0);
+			changeLabel.Text = DecimalFormatter.FormatAmount(value - due, WebPosResource.GetInt(13416), WebPosResource.GetInt(13420) != 0, WebPosResource.GetInt(13424) != 0);
+			if (storeId != 0) {
+				DialogForm dialog = new DialogForm();
+				AmountPad pad = new AmountPad();
+				pad.SetAmountText(WebPosKeyResource.GetString(7573));
+				pad.SetDecimalPlaces((byte)WebPosResource.GetInt(13504));
+				pad.MaxAmount = new decimal(WebPosResource.GetInt(13508));
+				pad.MinAmount = new decimal(WebPosResource.GetInt(13512));
+				pad.SetAmount(new decimal(WebPosResource.GetInt(13516)));
+				pad.Dialog = dialog;
+				pad.AllowDecimal = WebPosResource.GetInt(13520) != 0;
+				pad.AmountEntered += paid => SubmitAmountAsync(due, value, paid);
+				dialog.Controls.Add(pad);
+				dialog.ShowDialog();
+				inputBox.Focus();
+				return;
+			}
+			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13448) : WebPosResource.GetInt(13444)), currentCard == null ? (uint)WebPosResource.GetInt(13456) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13476), WebPosResource.GetInt(13484));
+			await hub.SendAsync(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13488));
+		}
+
+		private async void SubmitTotalsAsync(decimal due, decimal value, decimal paid) {
+			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13588), currentCard == null ? (uint)WebPosResource.GetInt(13596) : currentCard.Id, due, value, terminalNo, storeId, paid);
+			await hub.SendAsync(request, new Action(OnTotalsSubmitted), null, WebPosResource.GetInt(13620));
+		}
+
+		private async void ApplyTotalsAsync(decimal due, decimal value) {
+			amountLabel.Text = DecimalFormatter.FormatAmount(value, WebPosResource.GetInt(13652), WebPosResource.GetInt(13656) != 0, WebPosResource.GetInt(13660) != 0);
+			changeLabel.Text = DecimalFormatter.FormatAmount(value - due, WebPosResource.GetInt(13664), WebPosResource.GetInt(13668) != 0, WebPosResource.GetInt(13672) != 0);
+			if (storeId != 0) {
+				DialogForm dialog = new DialogForm();
+				AmountPad pad = new AmountPad();
+				pad.SetAmountText(WebPosKeyResource.GetString(7573));
+				pad.SetDecimalPlaces((byte)WebPosResource.GetInt(13748));
+				pad.MaxAmount = new decimal(WebPosResource.GetInt(13752));
+				pad.MinAmount = new decimal(WebPosResource.GetInt(13756));
+				pad.SetAmount(new decimal(WebPosResource.GetInt(13760)));
+				pad.Dialog = dialog;
+				pad.AllowDecimal = WebPosResource.GetInt(13764) != 0;
+				pad.AmountEntered += paid => SubmitTotalsAsync(due, value, paid);
+				dialog.Controls.Add(pad);
+				dialog.ShowDialog();
+				inputBox.Focus();
+				return;
+			}
+			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13692), currentCard == null ? (uint)WebPosResource.GetInt(13700) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13720), WebPosResource.GetInt(13728));
+			await hub.SendAsync(request, new Action(OnTotalsApplied), null, WebPosResource.GetInt(13732));
+		}
+
+		private async void HandleKeyAsync(KeyEventArgs e) {
+			if ((int)e.KeyCode != WebPosResource.GetInt(13784) && (int)e.KeyCode != WebPosResource.GetInt(13788)) {
+				return;
+			}
+			e.SuppressKeyPress = WebPosResource.GetInt(13792) != 0;
+			await SearchAsync();
+		}
+
+		private async void ReadTagAsync(ListItemPanel panel) {
+			if (panel == null) {
+				return;
+			}
+			await SaveItemAsync((ushort)panel.Id, panel.GetTitle(), panel.Values[WebPosResource.GetInt(13824)]);
+		}
+
+		internal struct TextPair {
+			public string Primary;
+
+			public string Secondary;
+		}
+	}
+}
