@@ -58,7 +58,7 @@ namespace App
       dupCardTime = (short)WebPosResource.GetInt32(4320);
       InitFormUI();
       sync = SynchronizationContext.Current;
-      Text = string.Concat(WebPosKeyResource.GetString(2680), PosSettings.Version);
+      Text = string.Concat(WebPosKeyResource.GetString(2680), AppConfig.Version);
       dt = DateTime.Now; var watch = WatchDS().ConfigureAwait(WebPosResource.GetInt32(4324) != 0);
       posNo = AppConfig.GetPosNo(AppConfig.Current);
       Task.Run(InitUI);
@@ -108,7 +108,7 @@ namespace App
         return;
       }
       uint cardNumber = card.CardNumber;
-      byte cardType = HexHelper.ToByte(card.TypeCode[WebPosResource.GetInt32(10976)]);
+      byte cardType = HexConverter.ToByte(card.TypeCode[WebPosResource.GetInt32(10976)]);
       var parts = new object[WebPosResource.GetInt32(10980)];
       parts[WebPosResource.GetInt32(10984)] = WebPosKeyResource.GetString(6655);
       parts[WebPosResource.GetInt32(10988)] = cardNumber;
@@ -122,9 +122,9 @@ namespace App
       await sync;
       pendingAmount = new decimal(WebPosResource.GetInt32(11040));
       lblMessag.Text = WebPosKeyResource.GetString(4344);
-      await hubService.Send(string.Concat(WebPosKeyResource.GetString(6664), subrec.Id), null, null, WebPosResource.GetInt32(11044));
+      await hubService.Send(string.Format(WebPosKeyResource.GetString(6664), subrec.Id), null, null, WebPosResource.GetInt32(11044));
       lcdScreen.SetText(subrec.Name);
-      var photoPath = Path.Combine(PosSettings.DataFolder, WebPosKeyResource.GetString(6681), DecimalFormatter.Format(subrec.Filename));
+      var photoPath = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), DecimalFormatter.Format(subrec.Filename));
       if (File.Exists(photoPath))
       {
         lcdScreen.SetPictureName(photoPath);
@@ -132,7 +132,7 @@ namespace App
       {
         lcdScreen.SetPictureName(string.Empty);
         if (subrec.Filename.Length == 0) return;
-        var lookupResult = await PhotoClient.DownloadAsync(PosSettings.ServerUrl, PosSettings.ApiKey, Path.GetFileName(photoPath), PosSettings.DataFolder, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)subrec.CardType], subrec.Photo);
+        var lookupResult = await ImageDownloader.DownloadAsync(AppConfig.ServerAddress, AppConfig.ServerKey, Path.GetFileName(photoPath), AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)subrec.CardType], subrec.Photo);
         if (lookupResult.Length != 0) lcdScreen.SetPictureName(photoPath);
       }
       lcdScreen.Visible = WebPosResource.GetInt32(11072) != 0;
@@ -166,7 +166,7 @@ namespace App
       {
         reader.Select((byte)WebPosResource.GetInt32(11216), (ReaderMode)WebPosResource.GetInt32(11220), (byte)WebPosResource.GetInt32(11224));
         var response = desfire.ReadFile((byte)WebPosResource.GetInt32(11228), (byte)WebPosResource.GetInt32(11232));
-        var query = HexHelper.ToHex(response);
+        var query = HexConverter.ToHex(response);
         await hubService.Send(string.Concat(WebPosKeyResource.GetString(6690), query), null, null, WebPosResource.GetInt32(11236));
       } catch
       {
@@ -186,7 +186,7 @@ namespace App
     async void SetAmount(decimal amount)
     {
       lastAmount = amount;
-      await hubService.Send(string.Format(WebPosKeyResource.GetString(6980), subrec.Id, amount, nvShopId),
+      await hubService.Send(string.Format(WebPosKeyResource.GetString(6980), subrec.Id, amount, posNo),
         () => OnAmountAccepted(amount), OnSendFailed, WebPosResource.GetInt32(11704));
     }
   }

@@ -179,5 +179,13 @@ namespace WebPos.Properties {
                 return ((string)(this["ServiceTitle"]));
             }
         }
+        [global::System.Configuration.DefaultSettingValueAttribute("500")]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public int PollInterval {
+            get {
+                return ((int)(this["PollInterval"]));
+            }
+        }
     }
 }

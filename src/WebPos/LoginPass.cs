@@ -57,7 +57,7 @@ namespace App
 		}
 
 		/*******************************************************************/
-		private async void LoadItems(List<CardReaderForm.ItemRec> arr, Color color)
+		internal async void LoadItems(List<CardReaderForm.ItemRec> arr, Color color)
 		{
 			await Ctx;
 

@@ -262,7 +262,7 @@ namespace App
 		}
 
 		/*******************************************************************/
-		private async void PopulateResults(List<WebPos.SearchRec> records)
+		internal async void PopulateResults(List<WebPos.SearchRec> records)
 		{
 			await Context;
 

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Properties = WebPos.Properties;
 
 namespace App
 {
@@ -245,12 +246,12 @@ namespace App
             lastMinute = -1;
 
             InitializeComponent();
-            labelPendingMeals.Text = Properties.Settings.Default.Caption;
+            labelPendingMeals.Text = Properties.Settings.Default.ServiceTitle;
             mainThreadContex = SynchronizationContext.Current;
             ordersPanel.Dock = DockStyle.Fill;
             now = DateTime.Now;
             RefreshClockAsync().ConfigureAwait(false);
-            ordersPanel.BackColor = ColorTranslator.FromHtml(Properties.Settings.Default.BoardColor);
+            ordersPanel.BackColor = ColorTranslator.FromHtml(Properties.Settings.Default.BackColor);
             RefreshAsync().ConfigureAwait(false);
             clockTimer = new System.Threading.Timer(ClockTick);
             clockTimer.Change(80, 40);

@@ -91,16 +91,16 @@ namespace App {
 			now = DateTime.Now;
 			InitializeAsync().ConfigureAwait(WebPosResource.GetInt(7524) != 0);
 			pollInterval = Settings.Default.PollInterval;
-			storeId = Settings.Default.StoreId;
-			BackColor = ColorTranslator.FromHtml(Settings.Default.BackgroundColor);
+			storeId = Settings.Default.ToServiceId;
+			BackColor = ColorTranslator.FromHtml(Settings.Default.BackColor);
 			Task.Run(new Action(MonitorReader));
-			accessKey = Settings.Default.AccessKey;
+			accessKey = Settings.Default.StationCode;
 			if (accessKey.Length == 0) {
 				RefreshCardAsync(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(7528));
 				return;
 			}
-			keyPair = new KeyAgreement();
-			keyExchange = new SessionCipher(((IKeyAgreement)keyPair).PublicKey);
+			keyPair = new CardReader();
+			keyExchange = new DesfireCard(((ICardDevice)keyPair).Port);
 			ClearStatus();
 			ResetDisplay();
 			UploadImageAsync().ConfigureAwait(WebPosResource.GetInt(7532) != 0);
@@ -179,7 +179,7 @@ namespace App {
 			}
 			if (currentCard != null) {
 				decimal lineValue = count * price * (WebPosResource.GetInt(12256) - discount) / new decimal(WebPosResource.GetInt(12260));
-				if (!(amount >= quantityEditor.GetTotal() - lineValue)) {
+				if (!(amount >= quantityEditor.GetTotal() + lineValue)) {
 					RefreshCardAsync(WebPosKeyResource.GetString(7140), WebPosResource.GetInt(12280));
 					return;
 				}
@@ -187,7 +187,7 @@ namespace App {
 			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7111), itemId, count), null, null, WebPosResource.GetInt(12264));
 		}
 
-		private async void DeviceCountAsync(uint id) {
+		internal async void DeviceCountAsync(uint id) {
 			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7225), id), null, null, WebPosResource.GetInt(12304));
 		}
 
@@ -254,8 +254,8 @@ namespace App {
 
 		private async Task UploadImageAsync() {
 			try {
-				keyPair.Configure((byte)WebPosResource.GetInt(12524), (KeyMode)WebPosResource.GetInt(12528), (byte)WebPosResource.GetInt(12532));
-				byte[] key = keyExchange.CreateKey((byte)WebPosResource.GetInt(12536), (byte)WebPosResource.GetInt(12540));
+				keyPair.Select((byte)WebPosResource.GetInt(12524), (ReaderMode)WebPosResource.GetInt(12528), (byte)WebPosResource.GetInt(12532));
+				byte[] key = keyExchange.ReadFile((byte)WebPosResource.GetInt(12536), (byte)WebPosResource.GetInt(12540));
 				string keyText = HexConverter.ToHex(key);
 				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(6690), keyText), null, null, WebPosResource.GetInt(12544));
 			} catch {

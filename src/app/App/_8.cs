@@ -303,7 +303,7 @@ namespace App
 			base.Dispose(disposing);
 		}
 
-		private async void Initialize(bool refreshLayout)
+		internal async void Initialize(bool refreshLayout)
 		{
 			await gp.bxe(this);
 			this.quantityValue = mg.chx(this.quantity = WebPosResource.amq(11848));

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace App
+{
+	internal static class jh { internal static void ccb(SalesPanel panel, uint salesId) => panel.SalesId = salesId; }
+	internal static class rj { internal static void cru(Control control, string text) => control.Text = text; }
+	internal static class ph { internal static decimal cnt(byte value) => value; }
+	internal static class ey { internal static string btw(OrderStatus status) => status.ToString(); }
+	internal static class pk { internal static void cny(Control control, Color color) => control.BackColor = color; }
+	internal static class InstanceHolder083
+	{
+		internal static void dbg(Control control, bool visible) => control.Visible = visible;
+		internal static void dbh(Control control, bool enabled) => control.Enabled = enabled;
+	}
+	internal static class rb { internal static void cre(System.Windows.Forms.Timer timer, bool enabled) => timer.Enabled = enabled; }
+	internal static class nt { internal static void ckt(ListItemPanel panel, SynchronizationContext context) => panel.Context = context; }
+	internal static class kv { internal static void cfd(ListItemPanel panel, bool selected) => panel.Selected = selected; }
+	internal static class InstanceHolder074 { internal static string dan(Control control) => control.Text; }
+	internal static class InstanceHolder106 { internal static void ddc(Control control, Color color) => control.ForeColor = color; }
+	internal static class InstanceHolder061 { internal static void czf(QuantityEditor editor, SynchronizationContext context) => editor.Context = context; }
+	internal static class InstanceHolder031 { internal static bool cwq(string text) => string.IsNullOrEmpty(text); }
+	internal static class ma { internal static string chl(string text, char trim) => text.Trim(trim); }
+	internal static class hq { internal static char bzc(int value) => Convert.ToChar(value); }
+	internal static class gp { internal static SynchronizationContext bxe(QuantityEditor editor) => editor.Context; }
+	internal static class mg { internal static decimal chx(int value) => value; }
+	internal static class pd { internal static void cnl(Control.ControlCollection controls) => controls.Clear(); }
+	internal static class jp { internal static Control.ControlCollection ccr(Control control) => control.Controls; }
+	internal static class InstanceHolder114 { internal static void ddt(ScrollableControl control, bool autoScroll) => control.AutoScroll = autoScroll; }
+	internal static class ga { internal static void bvy(PriceDisplay display, SynchronizationContext context) => display.Context = context; }
+	internal static class InstanceHolder079 { internal static string dax(PriceDisplay display) => display.Unit; }
+	internal static class pb { internal static byte cnh(PriceDisplay display) => display.Disc; }
+	internal static class ki { internal static decimal ced(decimal a, decimal b) => a * b; }
+	internal static class ng { internal static decimal cju(decimal a, decimal b) => a - b; }
+	internal static class InstanceHolder033 { internal static decimal cwu(decimal a, decimal b) => a / b; }
+
+	public sealed partial class SalesPanel
+	{
+		private void dgy()
+		{
+			components = new System.ComponentModel.Container();
+			numberLabel = new Label { Bounds = new Rectangle(0, 0, 100, 40), Font = new Font(FontFamily.GenericSansSerif, 20, FontStyle.Bold) };
+			statusLabel = new Label { Bounds = new Rectangle(100, 5, 116, 30), TextAlign = ContentAlignment.MiddleCenter };
+			flowPanel = new FlowLayoutPanel { Bounds = new Rectangle(0, 40, 220, 150), FlowDirection = FlowDirection.TopDown, AutoScroll = true };
+			statusTimer = new System.Windows.Forms.Timer(components) { Interval = 500 };
+			statusTimer.Tick += (sender, e) => statusLabel.Visible = !statusLabel.Visible;
+			Size = new Size(222, 192);
+			BorderStyle = BorderStyle.FixedSingle;
+			BackColor = Color.White;
+			Controls.AddRange(new Control[] { numberLabel, statusLabel, flowPanel });
+			foreach (Control control in new Control[] { this, numberLabel, statusLabel, flowPanel })
+				control.Click += (sender, e) => Loaded?.Invoke(this);
+		}
+
+		public OrderStatus GetStatus() => status;
+
+		public void SetStatus(OrderStatus newStatus) => LoadDetails(newStatus);
+
+		public void AddItem(string desc, short qty, string unit, ushort prepSec)
+		{
+			StatusBanner banner = new StatusBanner(desc, qty, unit);
+			banner.Click += (sender, e) => Loaded?.Invoke(this);
+			flowPanel.Controls.Add(banner);
+			itemCount++;
+		}
+	}
+
+	public sealed partial class ListItemPanel
+	{
+		private void ahs()
+		{
+			titleLabel = new Label { Bounds = new Rectangle(4, 2, 300, 22), Font = new Font(FontFamily.GenericSansSerif, 11, FontStyle.Bold) };
+			subtitleLabel = new Label { Bounds = new Rectangle(4, 24, 300, 18) };
+			Size = new Size(310, 44);
+			Controls.AddRange(new Control[] { titleLabel, subtitleLabel });
+			foreach (Control control in new Control[] { this, titleLabel, subtitleLabel })
+				control.Click += (sender, e) => SelectItem();
+		}
+
+		public uint Id { get => ItemId; set => ItemId = value; }
+		public uint CardNumber => ItemId;
+		public string[] Values => Extra;
+		public string[] TypeCode => Extra;
+		public SearchBoxControl Owner { get => Controller; set => Controller = value; }
+
+		private void SelectItem()
+		{
+			foreach (ListItemPanel item in Parent.Controls)
+			{
+				item.Selected = item == this;
+				item.SetColors(item.Selected ? Color.White : Color.Black, item.Selected ? Color.White : Color.DimGray, item.Selected ? Color.SteelBlue : SystemColors.Control);
+			}
+		}
+	}
+
+	public sealed partial class QuantityEditor
+	{
+		private void dgz()
+		{
+			quantityTextBox = new TextBox { Bounds = new Rectangle(0, 0, 80, 24), ReadOnly = true };
+			buttonsPanel = new FlowLayoutPanel { Bounds = new Rectangle(0, 28, 500, 222), FlowDirection = FlowDirection.TopDown, WrapContents = false };
+			Size = new Size(500, 250);
+			Controls.AddRange(new Control[] { quantityTextBox, buttonsPanel });
+		}
+
+		private void aii() => PerformLayout();
+
+		public IEnumerable<PriceDisplay> Lines => buttonsPanel.Controls.OfType<PriceDisplay>();
+
+		public int GetCount() => GetQuantity();
+
+		public decimal GetTotal() => GetQuantityValue();
+
+		/// <summary>The line (DetId) of an item and its price and discount; 0 when the item is not on the sale.</summary>
+		public uint FindItem(ushort itemId, out decimal price, out byte discount)
+		{
+			PriceDisplay line = Lines.FirstOrDefault(display => display.ItemId == itemId);
+			price = line == null ? 0m : line.GetPrice();
+			discount = line == null ? (byte)0 : line.Disc;
+			return line == null ? 0u : line.DetId;
+		}
+
+		/// <summary>Shows a sale line as the server sent it; a quantity of 0 removes it.</summary>
+		public void SetLine(uint detId, ushort itemId, string name, string unit, short qty, decimal price, byte disc)
+		{
+			PriceDisplay line = Lines.FirstOrDefault(display => display.DetId == detId);
+			if (qty <= 0)
+			{
+				buttonsPanel.Controls.Remove(line);
+			}
+			else
+			{
+				if (line == null)
+				{
+					line = new PriceDisplay(Context) { DetId = detId, ItemId = itemId, Controller = Controller };
+					buttonsPanel.Controls.Add(line);
+				}
+				line.SetUnitText(name);
+				line.Unit = unit;
+				line.Disc = disc;
+				line.SetPrice(price);
+				line.SetDiscountPercent(qty);
+			}
+			quantity = buttonsPanel.Controls.Count;
+			quantityValue = Lines.Sum(display => display.ComputeTotal());
+			SetQuantityText(quantity.ToString());
+		}
+	}
+
+	public sealed partial class PriceDisplay
+	{
+		private void aja()
+		{
+			unitLabel = new Label { Bounds = new Rectangle(0, 0, 180, 24) };
+			discountLabel = new Label { Bounds = new Rectangle(180, 0, 40, 24), TextAlign = ContentAlignment.MiddleRight };
+			priceLabel = new Label { Bounds = new Rectangle(220, 0, 180, 24) };
+			totalLabel = new Label { Bounds = new Rectangle(400, 0, 80, 24), TextAlign = ContentAlignment.MiddleRight };
+			Size = new Size(480, 24);
+			Controls.AddRange(new Control[] { unitLabel, discountLabel, priceLabel, totalLabel });
+			foreach (Control control in new Control[] { this, unitLabel, discountLabel, priceLabel, totalLabel })
+				control.Click += (sender, e) => Controller?.DeviceCountAsync(DetId);
+		}
+
+		private void aja(Label label, string text) => label.Text = text;
+	}
+}
