@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using App;
+using WebPos.Properties;
+using Xunit;
+
+namespace WebPos.Tests
+{
+	public sealed class HubTests : WindowTest
+	{
+		[Fact]
+		public void CommandAcceptedRunsDoneRefusedRunsFailedAndPushesArrive()
+		{
+			List<string> messages = new List<string>();
+			string orders = null;
+			bool done = false, failed = false;
+			SearchHubService hub = new SearchHubService(new SynchronizationContext(), (text, timeout) => { lock (messages) messages.Add(text); }, () => { });
+			hub.On("orders", args => orders = (string)args[0]);
+			hub.On("message", args => { lock (messages) messages.Add((string)args[0]); });
+			Assert.True(hub.Start().Wait(20000));
+			hub.Invoke("JoinGroup 2", () => done = true, () => failed = true, 10000).Wait();
+			hub.Invoke("UpdateStatus 99 2 2", () => done = false, () => failed = true, 10000).Wait();
+			Until(() => done && failed && orders != null && messages.Contains("!Unknown order 99"));
+			Assert.Contains("\"QueueNo\":5", orders);
+			Assert.DoesNotContain("\"QueueNo\":3", orders);
+		}
+	}
+
+	public sealed class BoardTests : WindowTest
+	{
+		[Fact]
+		public void BoardShowsItsStationsOrdersAdvancesTheirStatusAndRefusesPastDone() => OnUi(() =>
+		{
+			OrderBoardForm board = new OrderBoardForm();
+			board.Show();
+			FlowLayoutPanel orders = Get<FlowLayoutPanel>(board, "ordersPanel");
+			Until(() => orders.Controls.Count == 2);
+			Assert.Equal(DateTime.Now.DayOfWeek.ToString().Substring(0, 3), Get<TextBox>(board, "dayTextBox").Text);
+			Assert.Equal(DateTime.Now.ToString("d MMM yyyy", System.Globalization.CultureInfo.InvariantCulture), Get<TextBox>(board, "dateTextBox").Text);
+			SalesPanel ticket = orders.Controls.OfType<SalesPanel>().Single(panel => Get<Label>(panel, "numberLabel").Text == "4");
+			Assert.Equal(2, Get<FlowLayoutPanel>(ticket, "flowPanel").Controls.Count);
+			foreach (OrderStatus next in new[] { OrderStatus.Ready, OrderStatus.Done })
+			{
+				ticket.Loaded(ticket);
+				Until(() => ticket.GetStatus() == next && Get<Label>(ticket, "statusLabel").Text == next.ToString());
+			}
+			Assert.Equal(Color.SteelBlue, Get<Label>(ticket, "statusLabel").BackColor);
+			ticket.Loaded(ticket);
+			Label message = Get<Label>(board, "messageLabel");
+			Until(() => message.Visible && message.BackColor == Color.Red);
+			Until(() => !message.Visible);
+			Assert.Equal(OrderStatus.Done, ticket.GetStatus());
+		});
+
+		[Fact]
+		public void BoardShowsTheTicketsOnceAfterTheServerRestarts() => OnUi(() =>
+		{
+			OrderBoardForm board = new OrderBoardForm();
+			board.Show();
+			FlowLayoutPanel orders = Get<FlowLayoutPanel>(board, "ordersPanel");
+			Label message = Get<Label>(board, "messageLabel");
+			Until(() => orders.Controls.Count == 2);
+			Server.Stop();
+			Until(() => message.Visible && message.BackColor == Color.Red);
+			Server = StartServer();
+			Until(() => !message.Visible && orders.Controls.Count == 2, 90000);
+			DateTime end = DateTime.Now.AddSeconds(3);
+			Until(() => DateTime.Now > end);
+			Assert.Equal(2, orders.Controls.Count);
+		});
+	}
+
+	public sealed class CashierTests : WindowTest
+	{
+		private static List<PriceTag> Tags(ItemListControl list) => Get<FlowLayoutPanel>(list, "Panel").Controls.OfType<PriceTag>().ToList();
+
+		[Fact]
+		public void CardHolderShownItemsRungUpAndPaidByCard() => OnUi(() =>
+		{
+			CardReaderForm cashier = new CardReaderForm();
+			cashier.Show();
+			ImageCaption holder = Get<ImageCaption>(cashier, "imageCaption");
+			Label balance = Get<Label>(cashier, "messageLabel");
+			QuantityEditor sale = Get<QuantityEditor>(cashier, "quantityEditor");
+			File.WriteAllText(Card, "04A1B2C3");
+			Until(() => holder.GetText() == "Ana Lopez" && balance.Text == "50.00" && File.Exists(holder.GetPictureName()));
+			ItemListControl favourites = Get<ItemListControl>(cashier, "itemList");
+			Until(() => Tags(favourites).Count == 4);
+			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
+			Until(() => sale.GetCount() == 1);
+			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
+			Until(() => sale.GetTotal() == 9.00m);
+			Tags(favourites).Single(tag => tag.GetValueText() == "Coffee").PerformClick();
+			Until(() => sale.GetCount() == 2 && Get<Label>(cashier, "priceLabel").Text == "10.60");
+			Call(sale.Lines.Single(line => line.GetUnitText() == "Coffee").Controls[0], "OnClick", EventArgs.Empty);
+			Until(() => sale.GetCount() == 1 && sale.GetTotal() == 9.00m);
+			Get<Button>(cashier, "payButton").PerformClick();
+			Until(() => balance.Text == "41.00" && sale.GetCount() == 0);
+			string receipts = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "receipts");
+			Until(() => Directory.GetFiles(receipts).Any(file => File.ReadAllText(file).Contains("Pasta  2  plate  9.00")));
+		});
+
+		[Fact]
+		public void CashPaymentSendsTheSaleToTheBoardWithItsQueueNumber() => OnUi(() =>
+		{
+			Settings.Default["ToServiceId"] = (ushort)1;
+			OrderBoardForm board = new OrderBoardForm();
+			board.Show();
+			FlowLayoutPanel orders = Get<FlowLayoutPanel>(board, "ordersPanel");
+			CardReaderForm cashier = new CardReaderForm();
+			cashier.Show();
+			QuantityEditor sale = Get<QuantityEditor>(cashier, "quantityEditor");
+			Until(() => orders.Controls.Count == 2 && Tags(Get<ItemListControl>(cashier, "itemList")).Count == 4);
+			Tags(Get<ItemListControl>(cashier, "itemList")).Single(tag => tag.GetValueText() == "Water").PerformClick();
+			Until(() => sale.GetCount() == 1);
+			InDialog<InputPad>(pad => Press(pad, "1", "2", ".", "5", "+", "7", ".", "5", "OK"));
+			InDialog<AmountPad>(pad =>
+			{
+				Press(pad, "OK");
+				Assert.True(pad.Visible);
+				Press(pad, "7", "OK");
+			});
+			Get<Button>(cashier, "payButton").PerformClick();
+			Assert.Equal("20.00", Get<Label>(cashier, "amountLabel").Text);
+			Assert.Equal("19.00", Get<Label>(cashier, "changeLabel").Text);
+			Until(() => orders.Controls.OfType<SalesPanel>().Any(ticket => Get<Label>(ticket, "numberLabel").Text == "7") && sale.GetCount() == 0);
+		});
+
+		[Fact]
+		public void NameSearchPicksAHolderAndTopUpRaisesTheBalanceOnlyWhenConfirmed() => OnUi(() =>
+		{
+			CardReaderForm cashier = new CardReaderForm();
+			cashier.Show();
+			ImageCaption holder = Get<ImageCaption>(cashier, "imageCaption");
+			Label balance = Get<Label>(cashier, "messageLabel");
+			Until(() => Get<SearchHubService>(cashier, "hub") != null && Tags(Get<ItemListControl>(cashier, "itemList")).Count == 4);
+			Get<TextBox>(cashier, "inputBox").Text = "lopez";
+			InDialog<SearchBoxControl>(box =>
+			{
+				Control second = Get<FlowLayoutPanel>(box, "ResultPanel").Controls[1];
+				Call(second, "SelectItem");
+				box.OkButton.PerformClick();
+			});
+			Get<Button>(cashier, "enterButton").PerformClick();
+			Until(() => holder.GetText() == "Carla Lopez" && balance.Text == "0.00");
+			foreach (bool yes in new[] { false, true })
+			{
+				InDialog<InputPad>(pad => Press(pad, "5", "OK"));
+				InDialog<ConfirmPopup>(confirm => (yes ? confirm.YesButton : confirm.NoButton).PerformClick());
+				Get<Button>(cashier, "rebateButton").PerformClick();
+				DateTime end = DateTime.Now.AddSeconds(2);
+				Until(() => DateTime.Now > end);
+				Assert.Equal(yes ? "5.00" : "0.00", balance.Text);
+			}
+		});
+
+		[Fact]
+		public void EmptyStationCodeShowsItsMessageAndStartsNeitherReaderNorHub() => OnUi(() =>
+		{
+			Settings.Default["StationCode"] = string.Empty;
+			CardReaderForm cashier = new CardReaderForm();
+			CardTerminalForm terminal = new CardTerminalForm();
+			Label status = Get<Label>(cashier, "statusLabel"), terminalStatus = Get<Label>(terminal, "lblCardName");
+			Until(() => status.Text == "Station code is not set" && status.BackColor == Color.Red && terminalStatus.ForeColor == Color.Red);
+			Assert.Null(Get<SearchHubService>(cashier, "hub"));
+			Assert.Null(Get<SearchHubService>(terminal, "hubService"));
+		});
+	}
+
+	public sealed class TerminalTests : WindowTest
+	{
+		[Fact]
+		public void CardShowsTheHolderAmountChangesTheBalanceAndFailsWhenTheServerStops() => OnUi(() =>
+		{
+			CardTerminalForm terminal = new CardTerminalForm();
+			terminal.Show();
+			ImageCaption screen = Get<ImageCaption>(terminal, "lcdScreen");
+			Label balance = Get<Label>(terminal, "lblMessag"), message = Get<Label>(terminal, "lblCardName");
+			Button amount = Get<Button>(terminal, "btnEtagScan");
+			Until(() => Get<SearchHubService>(terminal, "hubService") != null);
+			File.WriteAllText(Card, "04D4E5F6");
+			Until(() => screen.GetText() == "Ben Carter" && balance.Text == "12.50" && File.Exists(screen.GetPictureName()));
+			InDialog<InputPad>(pad => Press(pad, "5", "OK"));
+			amount.PerformClick();
+			Until(() => balance.Text == "17.50");
+			When(() => Open<SearchBoxControl>() != null, () => Call(Open<SearchBoxControl>(), "ApplyInput", "kim"));
+			When(() => Open<SearchBoxControl>() != null && Get<FlowLayoutPanel>(Open<SearchBoxControl>(), "ResultPanel").Controls.Count == 1, () =>
+			{
+				Call(Get<FlowLayoutPanel>(Open<SearchBoxControl>(), "ResultPanel").Controls[0], "SelectItem");
+				Open<SearchBoxControl>().OkButton.PerformClick();
+			});
+			Get<Button>(terminal, "btnCardScan").PerformClick();
+			Until(() => screen.GetText() == "David Kim" && balance.Text == "100.00");
+			Server.Stop();
+			InDialog<InputPad>(pad => Press(pad, "1", "OK"));
+			amount.PerformClick();
+			Until(() => message.Visible && message.ForeColor == Color.Red && message.Text == "1.00 not accepted");
+		});
+	}
+
+	public sealed class PopupTests : WindowTest
+	{
+		[Fact]
+		public void InputPadCalculatesAndPassesTheResultToOk() => OnUi(() =>
+		{
+			InputPad pad = new InputPad { AutoClose = true };
+			DialogForm.Host(pad);
+			decimal entered = 0;
+			InDialog<InputPad>(shown => Press(shown, "1", "2", ".", "5", "+", "7", ".", "5", "OK"));
+			pad.Ask("Cash", value => entered = value);
+			Assert.Equal(20m, entered);
+			InDialog<InputPad>(shown => Press(shown, "9", "x²", "$10", "Del", "OK"));
+			pad.Ask("Cash", value => entered = value);
+			Assert.Equal(9m, entered);
+		});
+
+		[Fact]
+		public void AmountPadRefusesOutOfRangeAndDecimalsAndPassesAValidAmount() => OnUi(() =>
+		{
+			List<decimal> entered = new List<decimal>();
+			AmountPad pad = new AmountPad { MinAmount = 1, MaxAmount = 255, AllowDecimal = false };
+			pad.Dialog = DialogForm.Host(pad);
+			pad.AmountEntered += entered.Add;
+			InDialog<AmountPad>(shown => Press(shown, "0", "OK", "Clear", "3", "0", "0", "OK", "Clear", "2", ".", "5", "OK", "Clear", "7", "OK"));
+			pad.Dialog.ShowDialog();
+			Assert.Equal(new[] { 7m }, entered);
+		});
+
+		[Fact]
+		public void ConfirmPopupRunsOnlyTheChosenActionAndCloses() => OnUi(() =>
+		{
+			ConfirmPopup confirm = new ConfirmPopup();
+			DialogForm dialog = DialogForm.Host(confirm);
+			string chosen = string.Empty;
+			confirm.Yes = () => chosen += "yes";
+			confirm.No = () => chosen += "no";
+			InDialog<ConfirmPopup>(shown => shown.NoButton.PerformClick());
+			dialog.ShowDialog();
+			Assert.Equal("no", chosen);
+			Assert.False(dialog.Visible);
+		});
+	}
+}
