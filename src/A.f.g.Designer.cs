@@ -60,11 +60,7 @@ namespace App
       await RequestSync();
     }
 
-    void StartScan()
-    {
-      prevCardSerialNo = reader.Serial;
-      isLoaded = true;
-    }
+    void StartScan() => isLoaded = true;
 
     /// <summary>The reader loop: a card put on the reader is read once.</summary>
     void InitUI()

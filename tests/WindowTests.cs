@@ -214,9 +214,9 @@ namespace WebPos.Tests
 			InDialog<InputPad>(shown => Press(shown, "1", "2", ".", "5", "+", "7", ".", "5", "OK"));
 			pad.Ask("Cash", value => entered = value);
 			Assert.Equal(20m, entered);
-			InDialog<InputPad>(shown => Press(shown, "9", "x²", "$10", "Del", "OK"));
+			InDialog<InputPad>(shown => Press(shown, "$10", "$5", "x²", "Del", "OK"));
 			pad.Ask("Cash", value => entered = value);
-			Assert.Equal(9m, entered);
+			Assert.Equal(22m, entered);
 		});
 
 		[Fact]

@@ -77,7 +77,7 @@ namespace App
 		private void InitializeComponent()
 		{
 			LargeLabelEx = new TextBox { Dock = DockStyle.Top, ReadOnly = true };
-			Panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
+			Panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.White };
 			Controls.AddRange(new Control[] { Panel, LargeLabelEx });
 		}
 
@@ -138,7 +138,12 @@ namespace App
 		public string GetText() => caption.Text;
 		public void SetText(string text) => caption.Text = text;
 		public string GetPictureName() => picture.ImageLocation ?? string.Empty;
-		public void SetPictureName(string path) => picture.ImageLocation = path.Length == 0 ? null : path;
+		public void SetPictureName(string path)
+		{
+			picture.ImageLocation = path.Length == 0 ? null : path;
+			if (path.Length == 0)
+				picture.Image = null;
+		}
 
 		public void Clear()
 		{

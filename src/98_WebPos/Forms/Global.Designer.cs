@@ -101,7 +101,7 @@ namespace App
 			}
 			string text = GetInputText();
 			if (key.Tag is decimal cash)
-				SetInputText(Calculate(text.Length == 0 ? "0" : "(" + text + ")+" + cash.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+				SetInputText(Calculate("(" + (text.Length == 0 ? "0" : text) + ")+" + cash.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 			else if (key.Tag is string operation)
 			{
 				calculated = true;

@@ -48,7 +48,7 @@ namespace App {
 			rebateButton = new Button { Bounds = new Rectangle(875, 570, 135, 60), Text = "Top up" };
 			closeButton = new Button { Bounds = new Rectangle(875, 700, 135, 40), Text = "Close" };
 			statusLabel = new Label { Bounds = new Rectangle(10, 450, 200, 80), Font = large, ForeColor = Color.White, Visible = false };
-			versionLabel = new Label { Bounds = new Rectangle(10, 740, 200, 20), Text = AppConfig.Version };
+			versionLabel = new Label { Bounds = new Rectangle(10, 715, 200, 20), Text = AppConfig.Version };
 			Controls.AddRange(new Control[] { titleLabel, hourBox, minuteBox, weekdayBox, dateBox, imageCaption, messageCaption, messageLabel, inputBox, enterButton, cancelButton,
 				leftList, rightList, itemList, minusButton, quantityLabel, plusButton, quantityEditor, nameLabel, priceLabel, amountCaption, amountLabel, changeCaption, changeLabel,
 				payButton, rebateButton, closeButton, statusLabel, versionLabel });
@@ -188,6 +188,7 @@ namespace App {
 		private void OnThankStarted() {
 			saleId = 0;
 			quantityEditor.Initialize(true);
+			quantityEditor.SetQuantityText(string.Empty);
 			ResetCardAsync(false);
 			ShowTotal(quantity);
 		}
