@@ -76,22 +76,20 @@ namespace WebPos.Tests
 		protected static void OnUi(Action body)
 		{
 			Exception error = null;
-			using (ManualResetEventSlim finished = new ManualResetEventSlim())
+			ManualResetEventSlim finished = new ManualResetEventSlim();
+			UiWork.Add(() =>
 			{
-				UiWork.Add(() =>
+				try
 				{
-					try
-					{
-						body();
-					}
-					catch (Exception e)
-					{
-						error = e;
-					}
-					finished.Set();
-				});
-				finished.Wait();
-			}
+					body();
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+				finished.Set();
+			});
+			Assert.True(finished.Wait(180000), "the UI thread is stuck");
 			if (error != null)
 				ExceptionDispatchInfo.Capture(error).Throw();
 		}

@@ -14,7 +14,7 @@ namespace WebPos.Tests
 	public sealed class HubTests : WindowTest
 	{
 		[Fact]
-		public void CommandAcceptedRunsDoneRefusedRunsFailedAndPushesArrive()
+		public async System.Threading.Tasks.Task CommandAcceptedRunsDoneRefusedRunsFailedAndPushesArrive()
 		{
 			List<string> messages = new List<string>();
 			string orders = null;
@@ -22,9 +22,9 @@ namespace WebPos.Tests
 			SearchHubService hub = new SearchHubService(new SynchronizationContext(), (text, timeout) => { lock (messages) messages.Add(text); }, () => { });
 			hub.On("orders", args => orders = (string)args[0]);
 			hub.On("message", args => { lock (messages) messages.Add((string)args[0]); });
-			Assert.True(hub.Start().Wait(20000));
-			hub.Invoke("JoinGroup 2", () => done = true, () => failed = true, 10000).Wait();
-			hub.Invoke("UpdateStatus 99 2 2", () => done = false, () => failed = true, 10000).Wait();
+			await hub.Start();
+			await hub.Invoke("JoinGroup 2", () => done = true, () => failed = true, 10000);
+			await hub.Invoke("UpdateStatus 99 2 2", () => done = false, () => failed = true, 10000);
 			Until(() => done && failed && orders != null && messages.Contains("!Unknown order 99"));
 			Assert.Contains("\"QueueNo\":5", orders);
 			Assert.DoesNotContain("\"QueueNo\":3", orders);

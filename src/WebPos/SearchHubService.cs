@@ -23,6 +23,7 @@ namespace App
 		private readonly Action reconnected;
 		private Task starting;
 		private bool wasConnected;
+		private bool connecting;
 
 		/*******************************************************************/
 		public SearchHubService(SynchronizationContext context, Action<string, int> message, Action reconnected)
@@ -34,7 +35,7 @@ namespace App
 			proxy = connection.CreateHubProxy("WebPosHub");
 			connection.Reconnecting += () => message("!Connection to the server lost", 0);
 			connection.Reconnected += OnConnected;
-			connection.Closed += () => starting = Task.Run(Connect);
+			connection.Closed += () => { if (!connecting) starting = Task.Run(Connect); };
 		}
 
 		/*******************************************************************/
@@ -50,11 +51,13 @@ namespace App
 
 		private async Task Connect()
 		{
+			connecting = true;
 			while (true)
 			{
 				try
 				{
 					await connection.Start(new LongPollingTransport());
+					connecting = false;
 					OnConnected();
 					return;
 				}

@@ -47,7 +47,7 @@ namespace App {
 			payButton = new Button { Bounds = new Rectangle(730, 570, 135, 60), Text = "Pay" };
 			rebateButton = new Button { Bounds = new Rectangle(875, 570, 135, 60), Text = "Top up" };
 			closeButton = new Button { Bounds = new Rectangle(875, 700, 135, 40), Text = "Close" };
-			statusLabel = new Label { Bounds = new Rectangle(10, 450, 200, 80), Font = large, ForeColor = Color.White, Visible = false };
+			statusLabel = new Label { Bounds = new Rectangle(10, 450, 200, 150), Font = large, ForeColor = Color.White, Visible = false };
 			versionLabel = new Label { Bounds = new Rectangle(10, 715, 200, 20), Text = AppConfig.Version };
 			Controls.AddRange(new Control[] { titleLabel, hourBox, minuteBox, weekdayBox, dateBox, imageCaption, messageCaption, messageLabel, inputBox, enterButton, cancelButton,
 				leftList, rightList, itemList, minusButton, quantityLabel, plusButton, quantityEditor, nameLabel, priceLabel, amountCaption, amountLabel, changeCaption, changeLabel,
