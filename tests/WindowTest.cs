@@ -133,6 +133,8 @@ namespace WebPos.Tests
 		protected static T Get<T>(object owner, string field) =>
 			(T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
 
+		protected static string Text(ImageCaption caption) => Get<Label>(caption, "caption").Text;
+
 		protected static object Call(object owner, string method, params object[] args) =>
 			owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(owner, args);
 	}

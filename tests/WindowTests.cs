@@ -88,7 +88,7 @@ namespace WebPos.Tests
 			Label balance = Get<Label>(cashier, "messageLabel");
 			QuantityEditor sale = Get<QuantityEditor>(cashier, "quantityEditor");
 			File.WriteAllText(Card, "04A1B2C3");
-			Until(() => holder.GetText() == "Ana Lopez" && balance.Text == "50.00" && File.Exists(holder.GetPictureName()));
+			Until(() => Text(holder) == "Ana Lopez" && balance.Text == "50.00" && File.Exists(Get<PictureBox>(holder, "picture").ImageLocation));
 			ItemListControl favourites = Get<ItemListControl>(cashier, "itemList");
 			Until(() => Tags(favourites).Count == 4);
 			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
@@ -147,7 +147,7 @@ namespace WebPos.Tests
 				box.OkButton.PerformClick();
 			});
 			Get<Button>(cashier, "enterButton").PerformClick();
-			Until(() => holder.GetText() == "Carla Lopez" && balance.Text == "0.00");
+			Until(() => Text(holder) == "Carla Lopez" && balance.Text == "0.00");
 			foreach (bool yes in new[] { false, true })
 			{
 				InDialog<InputPad>(pad => Press(pad, "5", "OK"));
@@ -184,7 +184,7 @@ namespace WebPos.Tests
 			Button amount = Get<Button>(terminal, "btnEtagScan");
 			Until(() => Get<SearchHubService>(terminal, "hubService") != null);
 			File.WriteAllText(Card, "04D4E5F6");
-			Until(() => screen.GetText() == "Ben Carter" && balance.Text == "12.50" && File.Exists(screen.GetPictureName()));
+			Until(() => Text(screen) == "Ben Carter" && balance.Text == "12.50" && File.Exists(Get<PictureBox>(screen, "picture").ImageLocation));
 			InDialog<InputPad>(pad => Press(pad, "5", "OK"));
 			amount.PerformClick();
 			Until(() => balance.Text == "17.50");
@@ -195,7 +195,7 @@ namespace WebPos.Tests
 				Open<SearchBoxControl>().OkButton.PerformClick();
 			});
 			Get<Button>(terminal, "btnCardScan").PerformClick();
-			Until(() => screen.GetText() == "David Kim" && balance.Text == "100.00");
+			Until(() => Text(screen) == "David Kim" && balance.Text == "100.00");
 			Server.Stop();
 			InDialog<InputPad>(pad => Press(pad, "1", "OK"));
 			amount.PerformClick();

@@ -135,9 +135,7 @@ namespace App
 			Controls.AddRange(new Control[] { picture, caption });
 		}
 
-		public string GetText() => caption.Text;
 		public void SetText(string text) => caption.Text = text;
-		public string GetPictureName() => picture.ImageLocation ?? string.Empty;
 		public void SetPictureName(string path)
 		{
 			picture.ImageLocation = path.Length == 0 ? null : path;
