@@ -59,7 +59,7 @@ namespace App
 			bt4 = Key("4", 0, 1); bt5 = Key("5", 1, 1); bt6 = Key("6", 2, 1);
 			btLeft = Key("(", 3, 1, "("); btRight = Key(")", 4, 1, ")"); btInv = Key("1/x", 5, 1); btSqare = Key("x²", 6, 1); btCbrt = Key("∛x", 7, 1);
 			bt1 = Key("1", 0, 2); bt2 = Key("2", 1, 2); bt3 = Key("3", 2, 2);
-			btNaturalLog = Key("ln", 3, 2); btE = Key("e", 4, 2); btDel = Key("Del", 5, 2); bt500 = Key("$500", 6, 2, 500m); bt100 = Key("$100", 7, 2, 100m);
+			btNaturalLog = Key("ln", 3, 2); btE = Key("ℯ", 4, 2); btDel = Key("Del", 5, 2); bt500 = Key("$500", 6, 2, 500m); bt100 = Key("$100", 7, 2, 100m);
 			bt0 = Key("0", 0, 3); btDot = Key(".", 1, 3);
 			OkButton = Key(WebPosKeyResource.GetString(40), 2, 3); CancelButton = Key(WebPosKeyResource.GetString(27), 3, 3);
 			bt50 = Key("$50", 4, 3, 50m); bt20 = Key("$20", 5, 3, 20m); bt10 = Key("$10", 6, 3, 10m); bt5dollar = Key("$5", 7, 3, 5m);
