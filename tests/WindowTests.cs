@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -217,6 +218,12 @@ namespace WebPos.Tests
 			InDialog<InputPad>(shown => Press(shown, "$10", "$5", "x²", "Del", "OK"));
 			pad.Ask("Cash", value => entered = value);
 			Assert.Equal(22m, entered);
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			InDialog<InputPad>(shown => Press(shown, "1/x", "2", ".", "5", "OK"));
+			pad.Ask("Cash", value => entered = value);
+			Thread.CurrentThread.CurrentCulture = culture;
+			Assert.Equal(2.5m, entered);
 		});
 
 		[Fact]
@@ -229,6 +236,14 @@ namespace WebPos.Tests
 			InDialog<AmountPad>(shown => Press(shown, "0", "OK", "Clear", "3", "0", "0", "OK", "Clear", "2", ".", "5", "OK", "Clear", "7", "OK"));
 			pad.Dialog.ShowDialog();
 			Assert.Equal(new[] { 7m }, entered);
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			pad.AllowDecimal = true;
+			pad.SetDecimalPlaces(2);
+			InDialog<AmountPad>(shown => Press(shown, "Clear", "2", ".", "5", "OK"));
+			pad.Dialog.ShowDialog();
+			Thread.CurrentThread.CurrentCulture = culture;
+			Assert.Equal(new[] { 7m, 2.5m }, entered);
 		});
 
 		[Fact]

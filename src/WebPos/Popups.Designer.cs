@@ -191,7 +191,7 @@ namespace App
 			else if (key == WebPosKeyResource.GetString(40))
 				Enter();
 			else
-				amountBox.AppendText(key);
+				amountBox.AppendText(key == "." ? System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator : key);
 		}
 
 		private void Enter()

@@ -77,7 +77,7 @@ namespace App
 		{
 			SetDisplayText(prompt);
 			SetInputText(string.Empty);
-			Ok = text => { if (decimal.TryParse(text, out decimal value)) entered(value); };
+			Ok = text => { if (decimal.TryParse(text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decimal value)) entered(value); };
 			Popup.ShowDialog();
 		}
 
@@ -113,7 +113,8 @@ namespace App
 				SetInputText(text + Math.E.ToString("0.##########", System.Globalization.CultureInfo.InvariantCulture));
 			else if (key == btInv || key == btSqare || key == btCbrt || key == btNaturalLog)
 			{
-				double x = double.Parse(Calculate(text), System.Globalization.CultureInfo.InvariantCulture);
+				if (!double.TryParse(Calculate(text), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double x))
+					return;
 				double y = key == btInv ? 1 / x : key == btSqare ? x * x : key == btCbrt ? Math.Sign(x) * Math.Pow(Math.Abs(x), 1.0 / 3) : Math.Log(x);
 				SetInputText(y.ToString("0.##########", System.Globalization.CultureInfo.InvariantCulture));
 			}
