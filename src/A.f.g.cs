@@ -124,7 +124,7 @@ namespace App
       lblMessag.Text = WebPosKeyResource.GetString(4344);
       await hubService.Send(string.Format(WebPosKeyResource.GetString(6664), subrec.Id), null, null, WebPosResource.GetInt32(11044));
       lcdScreen.SetText(subrec.Name);
-      var photoPath = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), DecimalFormatter.Format(subrec.Filename));
+      var photoPath = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Path.GetFileName(subrec.Filename));
       if (File.Exists(photoPath))
       {
         lcdScreen.SetPictureName(photoPath);

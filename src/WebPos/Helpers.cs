@@ -73,7 +73,6 @@ namespace App
 		internal static string FormatAmount(decimal value, int decimals, bool group, bool trim) => Format(value, decimals, group, trim);
 		internal static string __nab897fbdedfa502b2d839b6a(decimal value, int decimals, bool group, bool trim) => Format(value, decimals, group, trim);
 		internal static string Format(string text, bool upperCase) => upperCase ? text.ToUpper() : text;
-		internal static string Format(string fileName) => Path.GetFileName(fileName);
 	}
 
 	/***********************************************************************/
@@ -91,22 +90,9 @@ namespace App
 	}
 
 	/***********************************************************************/
-	internal static class CodeEncoder
-	{
-		internal static string Encode(byte[] bytes) => Convert.ToBase64String(bytes);
-	}
-
-	/***********************************************************************/
 	internal static class ResponseTextReader
 	{
-		internal static TextReader Create(string text) => new StringReader(text);
 		internal static string EscapeAndValid(string text) => Uri.EscapeDataString((text ?? string.Empty).Trim());
-	}
-
-	/***********************************************************************/
-	internal static class Val
-	{
-		internal static bool NE(string a, string b) => !string.Equals(a, b);
 	}
 
 	/***********************************************************************/
@@ -159,9 +145,6 @@ namespace App
 		internal static readonly string LabelPrefix = "photos/";
 		internal static readonly string[] Group3Labels = { "students", "staff", "guests" };
 	}
-
-	internal static class InstanceHolder089 { internal static Color GetColor() => Color.Red; }
-	internal static class InstanceHolder045 { internal static Color GetColor() => Color.Green; }
 
 	/***********************************************************************/
 	internal static class AppConfig

@@ -70,7 +70,7 @@ namespace App
 		{
 			string save = Qcode;
 			Qcode = ResponseTextReader.EscapeAndValid(value);
-			if (Val.NE(Qcode, save))
+			if (Qcode != save)
 			{
 				LargeLabelEx.Text = string.Empty;
 				ClearResults();

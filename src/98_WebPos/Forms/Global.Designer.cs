@@ -27,8 +27,6 @@ namespace App
 	/***********************************************************************/
 	internal sealed partial class AssemblyResolver
 	{
-		private static AssemblyName GetAssemblyName(Assembly assembly) => assembly.GetName();
-
 		private static Assembly OnAssemblyResolve(object sender, ResolveEventArgs e)
 		{
 			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, new AssemblyName(e.Name).Name + ".dll");

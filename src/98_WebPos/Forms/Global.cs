@@ -174,9 +174,7 @@ namespace App
         {
             AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(OnAssemblyResolve);
             AppDomain.CurrentDomain.ResourceResolve += new ResolveEventHandler(OnResourceResolve);
-            var ass = System.Reflection.Assembly.GetExecutingAssembly();
-            var assName = GetAssemblyName(ass);
-            Assembly = System.Reflection.Assembly.Load(assName);
+            Assembly = System.Reflection.Assembly.Load(System.Reflection.Assembly.GetExecutingAssembly().GetName());
         }
         /// <summary>
         /// Assembly loaded by the name derived from the executing assembly.
@@ -291,7 +289,7 @@ namespace App
 
         private async void LoadOrders(string json)
         {
-            List<WebPos.ServiceRec> orders = JSON.Deserialize<List<WebPos.ServiceRec>>(ResponseTextReader.Create(json), Options.Default);
+            List<WebPos.ServiceRec> orders = JSON.Deserialize<List<WebPos.ServiceRec>>(new System.IO.StringReader(json), Options.Default);
             SalesPanel ticket = new SalesPanel(null, 0, 0);
             foreach (WebPos.ServiceRec order in orders)
             {

@@ -127,7 +127,7 @@ namespace App {
 				statusLabel.Visible = WebPosResource.GetInt(11984) != 0;
 				return;
 			}
-			statusLabel.BackColor = status.Substring(WebPosResource.GetInt(11988), WebPosResource.GetInt(11992)) == WebPosKeyResource.GetString(1324) ? InstanceHolder089.GetColor() : InstanceHolder045.GetColor();
+			statusLabel.BackColor = status.Substring(WebPosResource.GetInt(11988), WebPosResource.GetInt(11992)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Green;
 			statusLabel.Text = status.Substring(WebPosResource.GetInt(11996));
 			statusLabel.Visible = WebPosResource.GetInt(12000) != 0;
 			statusLabel.BringToFront();
@@ -210,7 +210,7 @@ namespace App {
 			messageLabel.Text = WebPosKeyResource.GetString(4344);
 			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(12348));
 			imageCaption.SetText(currentCard.Name);
-			string path = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), DecimalFormatter.Format(currentCard.Filename));
+			string path = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Path.GetFileName(currentCard.Filename));
 			if (File.Exists(path)) {
 				imageCaption.SetPictureName(path);
 			} else {
@@ -276,7 +276,7 @@ namespace App {
 		}
 
 		private async void PrintReceiptAsync(string alias, string key) {
-			string request = string.Format(WebPosKeyResource.GetString(6900), alias, CodeEncoder.Encode(Encoding.UTF8.GetBytes(key)), accessKey);
+			string request = string.Format(WebPosKeyResource.GetString(6900), alias, Convert.ToBase64String(Encoding.UTF8.GetBytes(key)), accessKey);
 			await hub.SendAsync(request, null, null, WebPosResource.GetInt(13112));
 		}
 

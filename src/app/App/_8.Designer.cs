@@ -7,40 +7,9 @@ using System.Windows.Forms;
 
 namespace App
 {
-	internal static class jh { internal static void ccb(SalesPanel panel, uint salesId) => panel.SalesId = salesId; }
-	internal static class rj { internal static void cru(Control control, string text) => control.Text = text; }
-	internal static class ph { internal static decimal cnt(byte value) => value; }
-	internal static class ey { internal static string btw(OrderStatus status) => status.ToString(); }
-	internal static class pk { internal static void cny(Control control, Color color) => control.BackColor = color; }
-	internal static class InstanceHolder083
-	{
-		internal static void dbg(Control control, bool visible) => control.Visible = visible;
-		internal static void dbh(Control control, bool enabled) => control.Enabled = enabled;
-	}
-	internal static class rb { internal static void cre(System.Windows.Forms.Timer timer, bool enabled) => timer.Enabled = enabled; }
-	internal static class nt { internal static void ckt(ListItemPanel panel, SynchronizationContext context) => panel.Context = context; }
-	internal static class kv { internal static void cfd(ListItemPanel panel, bool selected) => panel.Selected = selected; }
-	internal static class InstanceHolder074 { internal static string dan(Control control) => control.Text; }
-	internal static class InstanceHolder106 { internal static void ddc(Control control, Color color) => control.ForeColor = color; }
-	internal static class InstanceHolder061 { internal static void czf(QuantityEditor editor, SynchronizationContext context) => editor.Context = context; }
-	internal static class InstanceHolder031 { internal static bool cwq(string text) => string.IsNullOrEmpty(text); }
-	internal static class ma { internal static string chl(string text, char trim) => text.Trim(trim); }
-	internal static class hq { internal static char bzc(int value) => Convert.ToChar(value); }
-	internal static class gp { internal static SynchronizationContext bxe(QuantityEditor editor) => editor.Context; }
-	internal static class mg { internal static decimal chx(int value) => value; }
-	internal static class pd { internal static void cnl(Control.ControlCollection controls) => controls.Clear(); }
-	internal static class jp { internal static Control.ControlCollection ccr(Control control) => control.Controls; }
-	internal static class InstanceHolder114 { internal static void ddt(ScrollableControl control, bool autoScroll) => control.AutoScroll = autoScroll; }
-	internal static class ga { internal static void bvy(PriceDisplay display, SynchronizationContext context) => display.Context = context; }
-	internal static class InstanceHolder079 { internal static string dax(PriceDisplay display) => display.Unit; }
-	internal static class pb { internal static byte cnh(PriceDisplay display) => display.Disc; }
-	internal static class ki { internal static decimal ced(decimal a, decimal b) => a * b; }
-	internal static class ng { internal static decimal cju(decimal a, decimal b) => a - b; }
-	internal static class InstanceHolder033 { internal static decimal cwu(decimal a, decimal b) => a / b; }
-
 	public sealed partial class SalesPanel
 	{
-		private void dgy()
+		private void InitializeComponent()
 		{
 			components = new System.ComponentModel.Container();
 			numberLabel = new Label { Bounds = new Rectangle(0, 0, 100, 40), Font = new Font(FontFamily.GenericSansSerif, 20, FontStyle.Bold) };
@@ -71,7 +40,7 @@ namespace App
 
 	public sealed partial class ListItemPanel
 	{
-		private void ahs()
+		private void InitializeComponent()
 		{
 			titleLabel = new Label { Bounds = new Rectangle(4, 2, 300, 22), Font = new Font(FontFamily.GenericSansSerif, 11, FontStyle.Bold) };
 			subtitleLabel = new Label { Bounds = new Rectangle(4, 24, 300, 18) };
@@ -99,15 +68,13 @@ namespace App
 
 	public sealed partial class QuantityEditor
 	{
-		private void dgz()
+		private void InitializeComponent()
 		{
 			quantityTextBox = new TextBox { Bounds = new Rectangle(0, 0, 80, 24), ReadOnly = true };
 			buttonsPanel = new FlowLayoutPanel { Bounds = new Rectangle(0, 28, 500, 222), FlowDirection = FlowDirection.TopDown, WrapContents = false };
 			Size = new Size(500, 250);
 			Controls.AddRange(new Control[] { quantityTextBox, buttonsPanel });
 		}
-
-		private void aii() => PerformLayout();
 
 		public IEnumerable<PriceDisplay> Lines => buttonsPanel.Controls.OfType<PriceDisplay>();
 
@@ -153,7 +120,7 @@ namespace App
 
 	public sealed partial class PriceDisplay
 	{
-		private void aja()
+		private void InitializeComponent()
 		{
 			unitLabel = new Label { Bounds = new Rectangle(0, 0, 180, 24) };
 			discountLabel = new Label { Bounds = new Rectangle(180, 0, 40, 24), TextAlign = ContentAlignment.MiddleRight };
@@ -164,7 +131,5 @@ namespace App
 			foreach (Control control in new Control[] { this, unitLabel, discountLabel, priceLabel, totalLabel })
 				control.Click += (sender, e) => Controller?.DeviceCountAsync(DetId);
 		}
-
-		private void aja(Label label, string text) => label.Text = text;
 	}
 }

@@ -30,9 +30,9 @@ namespace App
 
 		public SalesPanel(SynchronizationContext m, uint @as, byte by)
 		{
-			this.dgy();
-			jh.ccb(this, @as);
-			rj.cru(this.numberLabel, DecimalFormatter.Format(ph.cnt(by), WebPosResource.amq(4544), WebPosResource.amq(4548) != 0, WebPosResource.amq(4552) != 0));
+			this.InitializeComponent();
+			this.SalesId = @as;
+			this.numberLabel.Text = DecimalFormatter.Format(by, WebPosResource.amq(4544), WebPosResource.amq(4548) != 0, WebPosResource.amq(4552) != 0);
 			this.context = m;
 		}
 
@@ -61,12 +61,12 @@ namespace App
 		{
 			await this.context;
 			this.status = newStatus;
-			rj.cru(this.statusLabel, ey.btw(newStatus));
-			pk.cny(this.statusLabel, Palette.PaletteColors[(int)newStatus]);
-			InstanceHolder083.dbg(this.statusLabel, WebPosResource.amq(11748) != 0);
+			this.statusLabel.Text = newStatus.ToString();
+			this.statusLabel.BackColor = Palette.PaletteColors[(int)newStatus];
+			this.statusLabel.Visible = WebPosResource.amq(11748) != 0;
 			if ((int)newStatus == WebPosResource.amq(11752) && this.itemCount > WebPosResource.amq(11756))
 			{
-				rb.cre(this.statusTimer, WebPosResource.amq(11760) != 0);
+				this.statusTimer.Enabled = WebPosResource.amq(11760) != 0;
 			}
 		}
 	}
@@ -92,9 +92,9 @@ namespace App
 
 		public ListItemPanel(SynchronizationContext m)
 		{
-			this.ahs();
-			nt.ckt(this, m);
-			kv.cfd(this, WebPosResource.amq(4732) != 0);
+			this.InitializeComponent();
+			this.Context = m;
+			this.Selected = WebPosResource.amq(4732) != 0;
 		}
 
 		public SynchronizationContext Context
@@ -147,7 +147,7 @@ namespace App
 
 		public string GetTitle()
 		{
-			return InstanceHolder074.dan(this.titleLabel);
+			return this.titleLabel.Text;
 		}
 
 		public void SetTitle(string m)
@@ -157,7 +157,7 @@ namespace App
 
 		public string GetSubtitle()
 		{
-			return InstanceHolder074.dan(this.subtitleLabel);
+			return this.subtitleLabel.Text;
 		}
 
 		public void SetSubtitle(string m)
@@ -201,16 +201,16 @@ namespace App
 		private async void SetText(Label targetLabel, string text)
 		{
 			await this.Context;
-			rj.cru(targetLabel, text);
+			targetLabel.Text = text;
 		}
 
 		public async void SetColors(Color titleColor, Color subtitleColor, Color accentColor)
 		{
 			await this.Context;
-			InstanceHolder106.ddc(this.titleLabel, titleColor);
-			InstanceHolder106.ddc(this.subtitleLabel, subtitleColor);
-			pk.cny(this.subtitleLabel, accentColor);
-			pk.cny(this.titleLabel, accentColor);
+			this.titleLabel.ForeColor = titleColor;
+			this.subtitleLabel.ForeColor = subtitleColor;
+			this.subtitleLabel.BackColor = accentColor;
+			this.titleLabel.BackColor = accentColor;
 		}
 	}
 	public sealed partial class QuantityEditor : UserControl
@@ -244,9 +244,9 @@ namespace App
 		public QuantityEditor(SynchronizationContext m)
 		{
 			this.updating = (WebPosResource.amq(5156) != 0);
-			this.dgz();
-			InstanceHolder061.czf(this, m);
-			InstanceHolder083.dbh(this, WebPosResource.amq(5160) != 0);
+			this.InitializeComponent();
+			this.Context = m;
+			this.Enabled = WebPosResource.amq(5160) != 0;
 			this.Initialize(WebPosResource.amq(5164) != 0);
 		}
 
@@ -276,12 +276,12 @@ namespace App
 
 		public string GetQuantityText()
 		{
-			return InstanceHolder074.dan(this.quantityTextBox);
+			return this.quantityTextBox.Text;
 		}
 
 		public void SetQuantityText(string m)
 		{
-			rj.cru(this.quantityTextBox, (InstanceHolder031.cwq(m) ? "" : ma.chl(m, hq.bzc(WebPosResource.amq(4736)))));
+			this.quantityTextBox.Text = string.IsNullOrEmpty(m) ? "" : m.Trim(Convert.ToChar(WebPosResource.amq(4736)));
 		}
 
 		public int GetQuantity()
@@ -305,14 +305,14 @@ namespace App
 
 		internal async void Initialize(bool refreshLayout)
 		{
-			await gp.bxe(this);
-			this.quantityValue = mg.chx(this.quantity = WebPosResource.amq(11848));
-			pd.cnl(jp.ccr(this.buttonsPanel));
-			InstanceHolder114.ddt(this.buttonsPanel, WebPosResource.amq(11852) != 0);
+			await this.Context;
+			this.quantityValue = this.quantity = WebPosResource.amq(11848);
+			this.buttonsPanel.Controls.Clear();
+			this.buttonsPanel.AutoScroll = WebPosResource.amq(11852) != 0;
 			this.updating = (WebPosResource.amq(11856) != 0);
 			if (refreshLayout)
 			{
-				this.aii();
+				this.PerformLayout();
 			}
 		}
 	}
@@ -320,8 +320,8 @@ namespace App
 	{
 		public PriceDisplay(SynchronizationContext m)
 		{
-			this.aja();
-			ga.bvy(this, m);
+			this.InitializeComponent();
+			this.Context = m;
 		}
 
 		public SynchronizationContext Context
@@ -362,12 +362,12 @@ namespace App
 
 		public string GetUnitText()
 		{
-			return InstanceHolder074.dan(this.unitLabel);
+			return this.unitLabel.Text;
 		}
 
 		public void SetUnitText(string m)
 		{
-			this.aja(this.unitLabel, m);
+			this.unitLabel.Text = m;
 		}
 
 		public string Unit
@@ -402,7 +402,7 @@ namespace App
 		public void SetPrice(decimal m)
 		{
 			this.price = m;
-			this.aja(this.priceLabel, DecimalFormatter.__nab897fbdedfa502b2d839b6a(m, WebPosResource.amq(5168), WebPosResource.amq(5172) != 0, WebPosResource.amq(5176) != 0) + WebPosKeyResource.amu(3132) + InstanceHolder079.dax(this) + ((pb.cnh(this) != 0) ? (WebPosKeyResource.amu(3135) + pb.cnh(this) + WebPosKeyResource.amu(3148)) : string.Empty));
+			this.priceLabel.Text = DecimalFormatter.__nab897fbdedfa502b2d839b6a(m, WebPosResource.amq(5168), WebPosResource.amq(5172) != 0, WebPosResource.amq(5176) != 0) + WebPosKeyResource.amu(3132) + this.Unit + ((this.Disc != 0) ? (WebPosKeyResource.amu(3135) + this.Disc + WebPosKeyResource.amu(3148)) : string.Empty);
 		}
 
 		public short GetDiscountPercent()
@@ -413,13 +413,13 @@ namespace App
 		public void SetDiscountPercent(short m)
 		{
 			this.discountPercent = m;
-			this.aja(this.discountLabel, DecimalFormatter.__nab897fbdedfa502b2d839b6a((decimal)m, WebPosResource.amq(5180), WebPosResource.amq(5184) != 0, WebPosResource.amq(5188) != 0));
-			this.aja(this.totalLabel, DecimalFormatter.__nab897fbdedfa502b2d839b6a(this.ComputeTotal(), WebPosResource.amq(5192), WebPosResource.amq(5196) != 0, WebPosResource.amq(5200) != 0));
+			this.discountLabel.Text = DecimalFormatter.__nab897fbdedfa502b2d839b6a(m, WebPosResource.amq(5180), WebPosResource.amq(5184) != 0, WebPosResource.amq(5188) != 0);
+			this.totalLabel.Text = DecimalFormatter.__nab897fbdedfa502b2d839b6a(this.ComputeTotal(), WebPosResource.amq(5192), WebPosResource.amq(5196) != 0, WebPosResource.amq(5200) != 0);
 		}
 
 		public decimal ComputeTotal()
 		{
-			return ki.ced(ki.ced((decimal)this.discountPercent, this.price), ng.cju((decimal)WebPosResource.amq(5204), InstanceHolder033.cwu(ph.cnt(pb.cnh(this)), (decimal)WebPosResource.amq(5208))));
+			return this.discountPercent * this.price * (WebPosResource.amq(5204) - (decimal)this.Disc / WebPosResource.amq(5208));
 		}
 
 		protected override void Dispose(bool disposing)
