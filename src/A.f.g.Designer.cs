@@ -42,11 +42,7 @@ namespace App
       ClientSize = new Size(400, 390);
     }
 
-    Task WatchDS() => ClockTick();
-
-    void UserNotif(string text, int interval) => ScheduleRefresh(text, interval);
-
-    void SetupHub() => hubService = searchBox.Hub = new SearchHubService(sync, UserNotif, () => RequestSync());
+    void SetupHub() => hubService = searchBox.Hub = new SearchHubService(sync, ScheduleRefresh, () => RequestSync());
 
     async void HubConnect() => await hubService.Start();
 
@@ -55,7 +51,7 @@ namespace App
     {
       hubService.On("message", args => ScheduleRefresh((string)args[0], (int)args[1]));
       hubService.On("holder", args => { subrec = args[0].ToObject<SubRec>(); LoadCardHolder(); });
-      hubService.On("balance", args => lblMessag.Text = DecimalFormatter.FormatAmount((decimal)args[0], 2, true, false));
+      hubService.On("balance", args => lblMessag.Text = DecimalFormatter.Format((decimal)args[0], 2, true, false));
       hubService.On("results", args => searchBox.PopulateResults(args[0].ToObject<List<SearchRec>>()));
       await RequestSync();
     }
@@ -87,8 +83,8 @@ namespace App
       ScheduleRefresh(string.Empty, 0);
     }
 
-    void OnAmountAccepted(decimal amount) => ScheduleRefresh(" +" + DecimalFormatter.FormatAmount(amount, 2, true, false), 3000);
+    void OnAmountAccepted(decimal amount) => ScheduleRefresh(" +" + DecimalFormatter.Format(amount, 2, true, false), 3000);
 
-    void OnSendFailed() => ScheduleRefresh("!" + DecimalFormatter.FormatAmount(lastAmount, 2, true, false) + " not accepted", 5000);
+    void OnSendFailed() => ScheduleRefresh("!" + DecimalFormatter.Format(lastAmount, 2, true, false) + " not accepted", 5000);
   }
 }

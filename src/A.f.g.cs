@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using WebPos;
+using WebPos.Properties;
 #pragma warning disable CS1591
 namespace App
 {
@@ -51,27 +52,27 @@ namespace App
     string posCode;
     public CardTerminalForm()
     {
-      nTextDate = WebPosResource.GetInt32(4308);
-      nTextTime = WebPosResource.GetInt32(4312);
-      nvSec = WebPosResource.GetInt32(4316);
+      nTextDate = WebPosResource.GetInt(4308);
+      nTextTime = WebPosResource.GetInt(4312);
+      nvSec = WebPosResource.GetInt(4316);
       id_ = nvToken = String.Empty;
-      dupCardTime = (short)WebPosResource.GetInt32(4320);
+      dupCardTime = (short)WebPosResource.GetInt(4320);
       InitFormUI();
       sync = SynchronizationContext.Current;
       Text = string.Concat(WebPosKeyResource.GetString(2680), AppConfig.Version);
-      dt = DateTime.Now; var watch = WatchDS().ConfigureAwait(WebPosResource.GetInt32(4324) != 0);
-      posNo = AppConfig.GetPosNo(AppConfig.Current);
+      dt = DateTime.Now; var watch = ClockTick().ConfigureAwait(WebPosResource.GetInt(4324) != 0);
+      posNo = Settings.Default.ServiceId;
       Task.Run(InitUI);
-      posCode = AppConfig.GetPosCode(AppConfig.Current);
-      if (posCode.Length == 0) { UserNotif(WebPosKeyResource.GetString(2703), WebPosResource.GetInt32(4328)); return; }
+      posCode = Settings.Default.StationCode;
+      if (posCode.Length == 0) { ScheduleRefresh(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(4328)); return; }
       reader = new CardReader();
       desfire = new DesfireCard(((ICardDevice)reader).Port);
       SetupHub();
       HubConnect();
-      var register = CallRegister().ConfigureAwait(WebPosResource.GetInt32(4332) != 0);
+      var register = CallRegister().ConfigureAwait(WebPosResource.GetInt(4332) != 0);
       StartScan();
       tmDTime = new System.Threading.Timer(Clockwise);
-      tmDTime.Change(WebPosResource.GetInt32(4336), WebPosResource.GetInt32(4340));
+      tmDTime.Change(WebPosResource.GetInt(4336), WebPosResource.GetInt(4340));
     }
     protected override void Dispose(bool disposing)
     {
@@ -84,18 +85,18 @@ namespace App
       await sync;
       if (cardName.Length == 0)
       {
-        lblCardName.Visible = WebPosResource.GetInt32(10928) != 0;
+        lblCardName.Visible = WebPosResource.GetInt(10928) != 0;
         return;
       }
-      lblCardName.ForeColor = cardName.Substring(WebPosResource.GetInt32(10932), WebPosResource.GetInt32(10936)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Blue;
-      lblCardName.Text = cardName.Substring(WebPosResource.GetInt32(10940));
-      lblCardName.Visible = WebPosResource.GetInt32(10944) != 0;
+      lblCardName.ForeColor = cardName.Substring(WebPosResource.GetInt(10932), WebPosResource.GetInt(10936)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Blue;
+      lblCardName.Text = cardName.Substring(WebPosResource.GetInt(10940));
+      lblCardName.Visible = WebPosResource.GetInt(10944) != 0;
       lblCardName.BringToFront();
       lblCardName.Refresh();
-      if (interval > WebPosResource.GetInt32(10948))
+      if (interval > WebPosResource.GetInt(10948))
       {
-        enableTimer = WebPosResource.GetInt32(10952) != 0;
-        tmrReload = new System.Threading.Timer(LagTime, null, interval, WebPosResource.GetInt32(10956));
+        enableTimer = WebPosResource.GetInt(10952) != 0;
+        tmrReload = new System.Threading.Timer(LagTime, null, interval, WebPosResource.GetInt(10956));
       }
     }
     async void SendCardData(ListItemPanel card)
@@ -107,24 +108,24 @@ namespace App
         subrec = null;
         return;
       }
-      uint cardNumber = card.CardNumber;
-      byte cardType = HexConverter.ToByte(card.TypeCode[WebPosResource.GetInt32(10976)]);
-      var parts = new object[WebPosResource.GetInt32(10980)];
-      parts[WebPosResource.GetInt32(10984)] = WebPosKeyResource.GetString(6655);
-      parts[WebPosResource.GetInt32(10988)] = cardNumber;
-      parts[WebPosResource.GetInt32(10992)] = WebPosKeyResource.GetString(874);
-      parts[WebPosResource.GetInt32(10996)] = cardType;
-      await hubService.Send(string.Concat(parts), null, null, WebPosResource.GetInt32(11000));
+      uint cardNumber = card.Id;
+      byte cardType = HexConverter.ToByte(card.Extra[WebPosResource.GetInt(10976)]);
+      var parts = new object[WebPosResource.GetInt(10980)];
+      parts[WebPosResource.GetInt(10984)] = WebPosKeyResource.GetString(6655);
+      parts[WebPosResource.GetInt(10988)] = cardNumber;
+      parts[WebPosResource.GetInt(10992)] = WebPosKeyResource.GetString(874);
+      parts[WebPosResource.GetInt(10996)] = cardType;
+      await hubService.Invoke(string.Concat(parts), null, null, WebPosResource.GetInt(11000));
     }
     async void LoadCardHolder()
     {
       if (subrec == null) return;
       await sync;
-      pendingAmount = new decimal(WebPosResource.GetInt32(11040));
+      pendingAmount = new decimal(WebPosResource.GetInt(11040));
       lblMessag.Text = WebPosKeyResource.GetString(4344);
-      await hubService.Send(string.Format(WebPosKeyResource.GetString(6664), subrec.Id), null, null, WebPosResource.GetInt32(11044));
+      await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6664), subrec.Id), null, null, WebPosResource.GetInt(11044));
       lcdScreen.SetText(subrec.Name);
-      var photoPath = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Path.GetFileName(subrec.Filename));
+      var photoPath = Path.Combine(Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Path.GetFileName(subrec.Filename));
       if (File.Exists(photoPath))
       {
         lcdScreen.SetPictureName(photoPath);
@@ -132,10 +133,10 @@ namespace App
       {
         lcdScreen.SetPictureName(string.Empty);
         if (subrec.Filename.Length == 0) return;
-        var lookupResult = await ImageDownloader.DownloadAsync(AppConfig.ServerAddress, AppConfig.ServerKey, Path.GetFileName(photoPath), AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)subrec.CardType], subrec.Photo);
+        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)subrec.CardType], subrec.Photo);
         if (lookupResult.Length != 0) lcdScreen.SetPictureName(photoPath);
       }
-      lcdScreen.Visible = WebPosResource.GetInt32(11072) != 0;
+      lcdScreen.Visible = WebPosResource.GetInt(11072) != 0;
     }
     async Task ClockTick()
     {
@@ -145,29 +146,29 @@ namespace App
       if (hour != nTextTime)
       {
         nTextTime = hour;
-        var hour12 = hour <= WebPosResource.GetInt32(11148) ? hour == 0 ? WebPosResource.GetInt32(11156) : hour : hour - WebPosResource.GetInt32(11152);
+        var hour12 = hour <= WebPosResource.GetInt(11148) ? hour == 0 ? WebPosResource.GetInt(11156) : hour : hour - WebPosResource.GetInt(11152);
         txtHour.Text = hour12.ToString();
         if (hubService != null)
-          await hubService.Send(WebPosKeyResource.GetString(6226), null, null, WebPosResource.GetInt32(11160));
+          await hubService.Invoke(WebPosKeyResource.GetString(6226), null, null, WebPosResource.GetInt(11160));
       }
       nvSec = dt.Minute;
-      txtMinute.Text = string.Concat(nvSec.ToString().PadLeft(WebPosResource.GetInt32(11176), (char)WebPosResource.GetInt32(11180)),
-        hour < WebPosResource.GetInt32(11184) ? WebPosKeyResource.GetString(6244) : WebPosKeyResource.GetString(6237));
+      txtMinute.Text = string.Concat(nvSec.ToString().PadLeft(WebPosResource.GetInt(11176), (char)WebPosResource.GetInt(11180)),
+        hour < WebPosResource.GetInt(11184) ? WebPosKeyResource.GetString(6244) : WebPosKeyResource.GetString(6237));
       if (dt.Day != nTextDate)
       {
         nTextDate = dt.Day;
-        txtDate.Text = TimeFormatter.FormatDate(dt);
-        txtDay.Text = dt.DayOfWeek.ToString().Substring(WebPosResource.GetInt32(11188), WebPosResource.GetInt32(11192));
+        txtDate.Text = TimeFormatter.Format(dt);
+        txtDay.Text = dt.DayOfWeek.ToString().Substring(WebPosResource.GetInt(11188), WebPosResource.GetInt(11192));
       }
     }
     async Task QueryCard()
     {
       try
       {
-        reader.Select((byte)WebPosResource.GetInt32(11216), (ReaderMode)WebPosResource.GetInt32(11220), (byte)WebPosResource.GetInt32(11224));
-        var response = desfire.ReadFile((byte)WebPosResource.GetInt32(11228), (byte)WebPosResource.GetInt32(11232));
+        reader.Select((byte)WebPosResource.GetInt(11216), (ReaderMode)WebPosResource.GetInt(11220), (byte)WebPosResource.GetInt(11224));
+        var response = desfire.ReadFile((byte)WebPosResource.GetInt(11228), (byte)WebPosResource.GetInt(11232));
         var query = HexConverter.ToHex(response);
-        await hubService.Send(string.Concat(WebPosKeyResource.GetString(6690), query), null, null, WebPosResource.GetInt32(11236));
+        await hubService.Invoke(string.Concat(WebPosKeyResource.GetString(6690), query), null, null, WebPosResource.GetInt(11236));
       } catch
       {
       }
@@ -181,13 +182,13 @@ namespace App
     }
     async Task RequestSync()
     {
-      await hubService.Send(WebPosKeyResource.GetString(6868), null, null, WebPosResource.GetInt32(11604));
+      await hubService.Invoke(WebPosKeyResource.GetString(6868), null, null, WebPosResource.GetInt(11604));
     }
     async void SetAmount(decimal amount)
     {
       lastAmount = amount;
-      await hubService.Send(string.Format(WebPosKeyResource.GetString(6980), subrec.Id, amount, posNo),
-        () => OnAmountAccepted(amount), OnSendFailed, WebPosResource.GetInt32(11704));
+      await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6980), subrec.Id, amount, posNo),
+        () => OnAmountAccepted(amount), OnSendFailed, WebPosResource.GetInt(11704));
     }
   }
 }

@@ -70,8 +70,6 @@ namespace App
 			string text = value.ToString((group ? "#,0." : "0.") + new string('0', decimals));
 			return trim && decimals > 0 ? text.TrimEnd('0').TrimEnd(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0]) : text;
 		}
-		internal static string FormatAmount(decimal value, int decimals, bool group, bool trim) => Format(value, decimals, group, trim);
-		internal static string __nab897fbdedfa502b2d839b6a(decimal value, int decimals, bool group, bool trim) => Format(value, decimals, group, trim);
 		internal static string Format(string text, bool upperCase) => upperCase ? text.ToUpper() : text;
 	}
 
@@ -79,7 +77,6 @@ namespace App
 	internal static class TimeFormatter
 	{
 		internal static string Format(DateTime time) => time.ToString("d MMM yyyy", CultureInfo.InvariantCulture);
-		internal static string FormatDate(DateTime time) => Format(time);
 	}
 
 	/***********************************************************************/
@@ -149,13 +146,7 @@ namespace App
 	/***********************************************************************/
 	internal static class AppConfig
 	{
-		internal static Settings Current => Settings.Default;
 		internal static string Version => Assembly.GetExecutingAssembly().GetName().Version.ToString();
-		internal static string DataFolder => Settings.Default.AppDir;
-		internal static string ServerAddress => Settings.Default.URL;
-		internal static string ServerKey => Settings.Default.StationCode;
-		internal static int GetPosNo(Settings settings) => settings.ServiceId;
-		internal static string GetPosCode(Settings settings) => settings.StationCode;
 	}
 
 	/***********************************************************************/

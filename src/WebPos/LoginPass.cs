@@ -71,7 +71,7 @@ namespace App
 				{
 					PriceTag item = it as PriceTag;
 
-					if (item.IdNo == rec.Id)
+					if (item.Id == rec.Id)
 					{
 						found = true;
 						break;
@@ -81,7 +81,7 @@ namespace App
 				if (!found)
 				{
 					var it = new PriceTag(Ctx);
-					it.IdNo = rec.Id;
+					it.Id = rec.Id;
 					it.SetNameText(rec.Code);
 					it.SetValueText(rec.Name);
 					it.Unit = rec.Unit;

@@ -207,7 +207,7 @@ namespace App
 				pad.SetInputText(string.Empty);
 				pad.SetCaseMode(WebPosResource.GetInt(13948) != 0);
 				pad.AppendChar((char)WebPosResource.GetInt(13952));
-				pad.OnEnter = ApplyInput;
+				pad.Ok = ApplyInput;
 				PopupAlphaNumeric.ShowDialog();
 				FocusInput();
 				break;
@@ -257,7 +257,7 @@ namespace App
 			if (!string.IsNullOrEmpty(input))
 			{
 				bool numeric = char.IsDigit(input[0]);
-				await Hub.Call(string.Format(WebPosKeyResource.GetString(7614), GetQuery(), numeric ? WebPosKeyResource.GetString(7651) : Colkey, ResponseTextReader.EscapeAndValid(input)), null, null, WebPosResource.GetInt(14020));
+				await Hub.Invoke(string.Format(WebPosKeyResource.GetString(7614), GetQuery(), numeric ? WebPosKeyResource.GetString(7651) : Colkey, ResponseTextReader.EscapeAndValid(input)), null, null, WebPosResource.GetInt(14020));
 			}
 		}
 
@@ -278,7 +278,7 @@ namespace App
 				item.Extra = rec.Extra;
 				item.Width = Total;
 				item.TabIndex = ++index;
-				item.Owner = this;
+				item.Controller = this;
 				ResultPanel.Controls.Add(item);
 			}
 		}

@@ -99,10 +99,8 @@ namespace App
 		}
 
 		public SynchronizationContext Context { get; }
-		public ushort IdNo { get; set; }
-		public ushort Id => IdNo;
+		public ushort Id { get; set; }
 		public string Unit { get; set; }
-		public string Title => Unit;
 		public Action<PriceTag> OnClickItem { get; set; }
 
 		public string GetValueText() => valueText;

@@ -102,8 +102,5 @@ namespace App
 			return await proxy.Invoke<bool>("Command", command);
 		}
 
-		public Task SendAsync(string command, Action done, Action failed, int timeout) => Invoke(command, done, failed, timeout);
-		public Task Send(string command, Action done, Action failed, int timeout) => Invoke(command, done, failed, timeout);
-		public Task Call(string command, Action done, Action failed, int timeout) => Invoke(command, done, failed, timeout);
 	}
 }

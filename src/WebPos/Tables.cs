@@ -39,8 +39,6 @@ namespace App
 		private static Dictionary<int, string> values;
 
 		internal static int GetInt(int offset) => int.Parse((values ?? (values = ByteTables.Read(WebPosBytes)))[offset]);
-		internal static int GetInt32(int offset) => GetInt(offset);
-		internal static int amq(int offset) => GetInt(offset);
 	}
 
 	/***********************************************************************/
@@ -49,6 +47,5 @@ namespace App
 		private static Dictionary<int, string> values;
 
 		internal static string GetString(int offset) => (values ?? (values = ByteTables.Read(WebPosKey)))[offset];
-		internal static string amu(int offset) => GetString(offset);
 	}
 }

@@ -68,8 +68,6 @@ namespace App
 			Size = new Size(536, 440);
 		}
 
-		public Action<string> OnEnter { get => Ok; set => Ok = value; }
-
 		/// <summary>Asks an amount in the pad's dialog; entered gets it when OK gives a number.</summary>
 		public void Ask(string prompt, Action<decimal> entered)
 		{

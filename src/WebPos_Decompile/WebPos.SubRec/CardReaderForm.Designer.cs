@@ -87,7 +87,7 @@ namespace App {
 				currentCard = args[0].ToObject<SubRec>();
 				LoadCardDetailsAsync();
 			});
-			hub.On("balance", args => messageLabel.Text = DecimalFormatter.FormatAmount(amount = (decimal)args[0], 2, true, false));
+			hub.On("balance", args => messageLabel.Text = DecimalFormatter.Format(amount = (decimal)args[0], 2, true, false));
 			hub.On("items", args => new[] { leftList, itemList, rightList }[(byte)args[0]].LoadItems(args[1].ToObject<List<ItemRec>>(), new[] { Color.DarkBlue, Color.DarkGreen, Color.Black }[(byte)args[0]]));
 			hub.On("results", args => {
 				bool open = messageDialog.Visible;
@@ -113,8 +113,6 @@ namespace App {
 			await hub.Start();
 			await NotifyAsync();
 		}
-
-		private System.Threading.Tasks.Task InitializeAsync() => RefreshClockAsync();
 
 		private void OnClockTick(object state) {
 			now = DateTime.Now;
@@ -145,7 +143,7 @@ namespace App {
 		private void ShowTotal(int nextQuantity) {
 			quantity = (short)nextQuantity;
 			quantityLabel.Text = quantity.ToString();
-			priceLabel.Text = DecimalFormatter.FormatAmount(quantityEditor.GetTotal(), 2, true, false);
+			priceLabel.Text = DecimalFormatter.Format(quantityEditor.GetTotal(), 2, true, false);
 		}
 
 		/// <summary>A holder pays by card; without one the cash tendered is asked.</summary>
@@ -162,7 +160,7 @@ namespace App {
 				return;
 			inputPad.Ask(rebateButton.Text, value => {
 				confirmPopup.SetStatus(rebateButton.Text + " " + currentCard.Name + "?");
-				confirmPopup.SetInput(DecimalFormatter.FormatAmount(value, 2, true, false));
+				confirmPopup.SetInput(DecimalFormatter.Format(value, 2, true, false));
 				confirmPopup.Yes = () => SetBalanceAsync(value);
 				confirmDialog.ShowDialog();
 			});
@@ -172,17 +170,11 @@ namespace App {
 		private void OnAmountApplied() {
 			StringBuilder receipt = new StringBuilder(Settings.Default.CompanyName).AppendLine();
 			foreach (PriceDisplay line in quantityEditor.Lines)
-				receipt.AppendLine(string.Join("  ", line.GetUnitText(), line.GetDiscountPercent(), line.Unit, DecimalFormatter.FormatAmount(line.ComputeTotal(), 2, true, false)));
+				receipt.AppendLine(string.Join("  ", line.GetUnitText(), line.GetDiscountPercent(), line.Unit, DecimalFormatter.Format(line.ComputeTotal(), 2, true, false)));
 			receipt.AppendLine(string.Join("  ", nameLabel.Text, priceLabel.Text, amountCaption.Text, amountLabel.Text, changeCaption.Text, changeLabel.Text));
 			PrintReceiptAsync(saleId.ToString(), receipt.ToString());
 			AttachHandlerAsync();
 		}
-
-		private void OnAmountSubmitted() => OnAmountApplied();
-
-		private void OnTotalsApplied() => OnAmountApplied();
-
-		private void OnTotalsSubmitted() => OnAmountApplied();
 
 		/// <summary>The sale is closed: clear it for the next one.</summary>
 		private void OnThankStarted() {

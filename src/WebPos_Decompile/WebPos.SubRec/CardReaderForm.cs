@@ -89,7 +89,7 @@ namespace App {
 			syncContext = SynchronizationContext.Current;
 			Text = WebPosKeyResource.GetString(1251) + AppConfig.Version;
 			now = DateTime.Now;
-			InitializeAsync().ConfigureAwait(WebPosResource.GetInt(7524) != 0);
+			RefreshClockAsync().ConfigureAwait(WebPosResource.GetInt(7524) != 0);
 			pollInterval = Settings.Default.PollInterval;
 			storeId = Settings.Default.ToServiceId;
 			BackColor = ColorTranslator.FromHtml(Settings.Default.BackColor);
@@ -146,23 +146,23 @@ namespace App {
 				return;
 			}
 			uint cardId = panel.Id;
-			byte cardType = HexConverter.ToByte(panel.Values[WebPosResource.GetInt(12032)]);
+			byte cardType = HexConverter.ToByte(panel.Extra[WebPosResource.GetInt(12032)]);
 			string request = string.Concat(WebPosKeyResource.GetString(6655), cardId, WebPosKeyResource.GetString(874), cardType);
-			await hub.SendAsync(request, null, null, WebPosResource.GetInt(12056));
+			await hub.Invoke(request, null, null, WebPosResource.GetInt(12056));
 		}
 
 		private async void ReaderPollAsync(PriceTag tag) {
-			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Title);
+			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
 		}
 
 		private async void LogAsync(PriceTag tag) {
 			rightList.SetText(tag.GetValueText());
 			string request = string.Concat(WebPosKeyResource.GetString(7019), readerType, WebPosKeyResource.GetString(874), tag.Id);
-			await hub.SendAsync(request, null, null, WebPosResource.GetInt(12136));
+			await hub.Invoke(request, null, null, WebPosResource.GetInt(12136));
 		}
 
 		private async void SyncAsync(PriceTag tag) {
-			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Title);
+			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
 		}
 
 		private async Task SaveItemAsync(ushort customer, string code, string name) {
@@ -174,7 +174,7 @@ namespace App {
 			uint itemId = quantityEditor.FindItem(customer, out price, out discount);
 			if (itemId == 0u) {
 				string request = string.Format(WebPosKeyResource.GetString(7032), posType, terminalNo, saleId, customer, count, quantityEditor.GetCount() + WebPosResource.GetInt(12224), currentCard == null ? (uint)WebPosResource.GetInt(12232) : currentCard.Id, amount - quantityEditor.GetTotal());
-				await hub.SendAsync(request, null, null, WebPosResource.GetInt(12240));
+				await hub.Invoke(request, null, null, WebPosResource.GetInt(12240));
 				return;
 			}
 			if (currentCard != null) {
@@ -184,11 +184,11 @@ namespace App {
 					return;
 				}
 			}
-			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7111), itemId, count), null, null, WebPosResource.GetInt(12264));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7111), itemId, count), null, null, WebPosResource.GetInt(12264));
 		}
 
 		internal async void DeviceCountAsync(uint id) {
-			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7225), id), null, null, WebPosResource.GetInt(12304));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7225), id), null, null, WebPosResource.GetInt(12304));
 		}
 
 		public struct ItemRec {
@@ -208,9 +208,9 @@ namespace App {
 			await syncContext;
 			amount = new decimal(WebPosResource.GetInt(12344));
 			messageLabel.Text = WebPosKeyResource.GetString(4344);
-			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(12348));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(12348));
 			imageCaption.SetText(currentCard.Name);
-			string path = Path.Combine(AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Path.GetFileName(currentCard.Filename));
+			string path = Path.Combine(Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Path.GetFileName(currentCard.Filename));
 			if (File.Exists(path)) {
 				imageCaption.SetPictureName(path);
 			} else {
@@ -219,7 +219,7 @@ namespace App {
 					return;
 				}
 				try {
-					string result = await ImageDownloader.DownloadAsync(AppConfig.ServerAddress, AppConfig.ServerKey, Path.GetFileName(path), AppConfig.DataFolder, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
+					string result = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(path), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
 					if (result.Length != 0) {
 						imageCaption.SetPictureName(path);
 					}
@@ -240,14 +240,14 @@ namespace App {
 				int displayHour = hour <= WebPosResource.GetInt(12456) ? (hour == 0 ? WebPosResource.GetInt(12464) : hour) : hour - WebPosResource.GetInt(12460);
 				hourBox.Text = displayHour.ToString();
 				if (hub != null) {
-					await hub.SendAsync(WebPosKeyResource.GetString(6226), null, null, WebPosResource.GetInt(12468));
+					await hub.Invoke(WebPosKeyResource.GetString(6226), null, null, WebPosResource.GetInt(12468));
 				}
 			}
 			lastMinute = now.Minute;
 			minuteBox.Text = string.Concat(lastMinute.ToString().PadLeft(WebPosResource.GetInt(12484), (char)WebPosResource.GetInt(12488)), hour < WebPosResource.GetInt(12492) ? WebPosKeyResource.GetString(6244) : WebPosKeyResource.GetString(6237));
 			if (now.Day != lastDay) {
 				lastDay = now.Day;
-				dateBox.Text = TimeFormatter.FormatDate(now);
+				dateBox.Text = TimeFormatter.Format(now);
 				weekdayBox.Text = now.DayOfWeek.ToString().Substring(WebPosResource.GetInt(12496), WebPosResource.GetInt(12500));
 			}
 		}
@@ -257,7 +257,7 @@ namespace App {
 				keyPair.Select((byte)WebPosResource.GetInt(12524), (ReaderMode)WebPosResource.GetInt(12528), (byte)WebPosResource.GetInt(12532));
 				byte[] key = keyExchange.ReadFile((byte)WebPosResource.GetInt(12536), (byte)WebPosResource.GetInt(12540));
 				string keyText = HexConverter.ToHex(key);
-				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(6690), keyText), null, null, WebPosResource.GetInt(12544));
+				await hub.Invoke(string.Concat(WebPosKeyResource.GetString(6690), keyText), null, null, WebPosResource.GetInt(12544));
 			} catch {
 			}
 		}
@@ -272,21 +272,21 @@ namespace App {
 		}
 
 		private async Task NotifyAsync() {
-			await hub.SendAsync(WebPosKeyResource.GetString(6868), null, null, WebPosResource.GetInt(13064));
+			await hub.Invoke(WebPosKeyResource.GetString(6868), null, null, WebPosResource.GetInt(13064));
 		}
 
 		private async void PrintReceiptAsync(string alias, string key) {
 			string request = string.Format(WebPosKeyResource.GetString(6900), alias, Convert.ToBase64String(Encoding.UTF8.GetBytes(key)), accessKey);
-			await hub.SendAsync(request, null, null, WebPosResource.GetInt(13112));
+			await hub.Invoke(request, null, null, WebPosResource.GetInt(13112));
 		}
 
 		private async void SetBalanceAsync(decimal percent) {
 			rebatePercent = percent;
-			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(6980), currentCard.Id, percent, terminalNo), null, null, WebPosResource.GetInt(13144));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(6980), currentCard.Id, percent, terminalNo), null, null, WebPosResource.GetInt(13144));
 		}
 
 		private async void AttachHandlerAsync() {
-			await hub.SendAsync(string.Format(WebPosKeyResource.GetString(7411), saleId), new Action(OnThankStarted), null, WebPosResource.GetInt(13176));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7411), saleId), new Action(OnThankStarted), null, WebPosResource.GetInt(13176));
 		}
 
 		private async void DisconnectAsync() {
@@ -301,20 +301,20 @@ namespace App {
 			inputBox.Text = string.Empty;
 			inputBox.Focus();
 			if (char.IsDigit(cardEvent[WebPosResource.GetInt(13236)])) {
-				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(7426), cardEvent), null, null, WebPosResource.GetInt(13240));
+				await hub.Invoke(string.Concat(WebPosKeyResource.GetString(7426), cardEvent), null, null, WebPosResource.GetInt(13240));
 			} else {
-				await hub.SendAsync(string.Concat(WebPosKeyResource.GetString(7459), cardEvent), null, null, WebPosResource.GetInt(13256));
+				await hub.Invoke(string.Concat(WebPosKeyResource.GetString(7459), cardEvent), null, null, WebPosResource.GetInt(13256));
 			}
 		}
 
 		private async void SubmitAmountAsync(decimal due, decimal value, decimal paid) {
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13340) : WebPosResource.GetInt(13336)), currentCard == null ? (uint)WebPosResource.GetInt(13348) : currentCard.Id, due, value, terminalNo, storeId, paid);
-			await hub.SendAsync(request, new Action(OnAmountSubmitted), null, WebPosResource.GetInt(13372));
+			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13372));
 		}
 
 		private async void ApplyAmountAsync(decimal due, decimal value) {
-			amountLabel.Text = DecimalFormatter.FormatAmount(value, WebPosResource.GetInt(13404), WebPosResource.GetInt(13408) != 0, WebPosResource.GetInt(13412) != 0);
-			changeLabel.Text = DecimalFormatter.FormatAmount(value - due, WebPosResource.GetInt(13416), WebPosResource.GetInt(13420) != 0, WebPosResource.GetInt(13424) != 0);
+			amountLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(13404), WebPosResource.GetInt(13408) != 0, WebPosResource.GetInt(13412) != 0);
+			changeLabel.Text = DecimalFormatter.Format(value - due, WebPosResource.GetInt(13416), WebPosResource.GetInt(13420) != 0, WebPosResource.GetInt(13424) != 0);
 			if (storeId != 0) {
 				DialogForm dialog = new DialogForm();
 				AmountPad pad = new AmountPad();
@@ -332,17 +332,17 @@ namespace App {
 				return;
 			}
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13448) : WebPosResource.GetInt(13444)), currentCard == null ? (uint)WebPosResource.GetInt(13456) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13476), WebPosResource.GetInt(13484));
-			await hub.SendAsync(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13488));
+			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13488));
 		}
 
 		private async void SubmitTotalsAsync(decimal due, decimal value, decimal paid) {
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13588), currentCard == null ? (uint)WebPosResource.GetInt(13596) : currentCard.Id, due, value, terminalNo, storeId, paid);
-			await hub.SendAsync(request, new Action(OnTotalsSubmitted), null, WebPosResource.GetInt(13620));
+			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13620));
 		}
 
 		private async void ApplyTotalsAsync(decimal due, decimal value) {
-			amountLabel.Text = DecimalFormatter.FormatAmount(value, WebPosResource.GetInt(13652), WebPosResource.GetInt(13656) != 0, WebPosResource.GetInt(13660) != 0);
-			changeLabel.Text = DecimalFormatter.FormatAmount(value - due, WebPosResource.GetInt(13664), WebPosResource.GetInt(13668) != 0, WebPosResource.GetInt(13672) != 0);
+			amountLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(13652), WebPosResource.GetInt(13656) != 0, WebPosResource.GetInt(13660) != 0);
+			changeLabel.Text = DecimalFormatter.Format(value - due, WebPosResource.GetInt(13664), WebPosResource.GetInt(13668) != 0, WebPosResource.GetInt(13672) != 0);
 			if (storeId != 0) {
 				DialogForm dialog = new DialogForm();
 				AmountPad pad = new AmountPad();
@@ -360,7 +360,7 @@ namespace App {
 				return;
 			}
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13692), currentCard == null ? (uint)WebPosResource.GetInt(13700) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13720), WebPosResource.GetInt(13728));
-			await hub.SendAsync(request, new Action(OnTotalsApplied), null, WebPosResource.GetInt(13732));
+			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13732));
 		}
 
 		private async void HandleKeyAsync(KeyEventArgs e) {
@@ -375,7 +375,7 @@ namespace App {
 			if (panel == null) {
 				return;
 			}
-			await SaveItemAsync((ushort)panel.Id, panel.GetTitle(), panel.Values[WebPosResource.GetInt(13824)]);
+			await SaveItemAsync((ushort)panel.Id, panel.GetTitle(), panel.Extra[WebPosResource.GetInt(13824)]);
 		}
 
 		internal struct TextPair {

@@ -27,8 +27,6 @@ namespace App
 
 		public OrderStatus GetStatus() => status;
 
-		public void SetStatus(OrderStatus newStatus) => LoadDetails(newStatus);
-
 		public void AddItem(string desc, short qty, string unit, ushort prepSec)
 		{
 			StatusBanner banner = new StatusBanner(desc, qty, unit);
@@ -49,12 +47,6 @@ namespace App
 			foreach (Control control in new Control[] { this, titleLabel, subtitleLabel })
 				control.Click += (sender, e) => SelectItem();
 		}
-
-		public uint Id { get => ItemId; set => ItemId = value; }
-		public uint CardNumber => ItemId;
-		public string[] Values => Extra;
-		public string[] TypeCode => Extra;
-		public SearchBoxControl Owner { get => Controller; set => Controller = value; }
 
 		private void SelectItem()
 		{
@@ -77,10 +69,6 @@ namespace App
 		}
 
 		public IEnumerable<PriceDisplay> Lines => buttonsPanel.Controls.OfType<PriceDisplay>();
-
-		public int GetCount() => GetQuantity();
-
-		public decimal GetTotal() => GetQuantityValue();
 
 		/// <summary>The line (DetId) of an item and its price and discount; 0 when the item is not on the sale.</summary>
 		public uint FindItem(ushort itemId, out decimal price, out byte discount)

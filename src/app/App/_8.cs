@@ -32,7 +32,7 @@ namespace App
 		{
 			this.InitializeComponent();
 			this.SalesId = @as;
-			this.numberLabel.Text = DecimalFormatter.Format(by, WebPosResource.amq(4544), WebPosResource.amq(4548) != 0, WebPosResource.amq(4552) != 0);
+			this.numberLabel.Text = DecimalFormatter.Format(by, WebPosResource.GetInt(4544), WebPosResource.GetInt(4548) != 0, WebPosResource.GetInt(4552) != 0);
 			this.context = m;
 		}
 
@@ -57,16 +57,16 @@ namespace App
 			base.Dispose(disposing);
 		}
 
-		public async void LoadDetails(OrderStatus newStatus)
+		public async void SetStatus(OrderStatus newStatus)
 		{
 			await this.context;
 			this.status = newStatus;
 			this.statusLabel.Text = newStatus.ToString();
 			this.statusLabel.BackColor = Palette.PaletteColors[(int)newStatus];
-			this.statusLabel.Visible = WebPosResource.amq(11748) != 0;
-			if ((int)newStatus == WebPosResource.amq(11752) && this.itemCount > WebPosResource.amq(11756))
+			this.statusLabel.Visible = WebPosResource.GetInt(11748) != 0;
+			if ((int)newStatus == WebPosResource.GetInt(11752) && this.itemCount > WebPosResource.GetInt(11756))
 			{
-				this.statusTimer.Enabled = WebPosResource.amq(11760) != 0;
+				this.statusTimer.Enabled = WebPosResource.GetInt(11760) != 0;
 			}
 		}
 	}
@@ -84,7 +84,7 @@ namespace App
 
 		private bool selected;
 
-		private uint itemId;
+		private uint id;
 
 		private string[] extra;
 
@@ -94,7 +94,7 @@ namespace App
 		{
 			this.InitializeComponent();
 			this.Context = m;
-			this.Selected = WebPosResource.amq(4732) != 0;
+			this.Selected = WebPosResource.GetInt(4732) != 0;
 		}
 
 		public SynchronizationContext Context
@@ -133,15 +133,15 @@ namespace App
 			}
 		}
 
-		public uint ItemId
+		public uint Id
 		{
 			get
 			{
-				return this.itemId;
+				return this.id;
 			}
 			set
 			{
-				this.itemId = value;
+				this.id = value;
 			}
 		}
 
@@ -243,11 +243,11 @@ namespace App
 
 		public QuantityEditor(SynchronizationContext m)
 		{
-			this.updating = (WebPosResource.amq(5156) != 0);
+			this.updating = (WebPosResource.GetInt(5156) != 0);
 			this.InitializeComponent();
 			this.Context = m;
-			this.Enabled = WebPosResource.amq(5160) != 0;
-			this.Initialize(WebPosResource.amq(5164) != 0);
+			this.Enabled = WebPosResource.GetInt(5160) != 0;
+			this.Initialize(WebPosResource.GetInt(5164) != 0);
 		}
 
 		public SynchronizationContext Context
@@ -281,15 +281,15 @@ namespace App
 
 		public void SetQuantityText(string m)
 		{
-			this.quantityTextBox.Text = string.IsNullOrEmpty(m) ? "" : m.Trim(Convert.ToChar(WebPosResource.amq(4736)));
+			this.quantityTextBox.Text = string.IsNullOrEmpty(m) ? "" : m.Trim(Convert.ToChar(WebPosResource.GetInt(4736)));
 		}
 
-		public int GetQuantity()
+		public int GetCount()
 		{
 			return this.quantity;
 		}
 
-		public decimal GetQuantityValue()
+		public decimal GetTotal()
 		{
 			return this.quantityValue;
 		}
@@ -306,10 +306,10 @@ namespace App
 		internal async void Initialize(bool refreshLayout)
 		{
 			await this.Context;
-			this.quantityValue = this.quantity = WebPosResource.amq(11848);
+			this.quantityValue = this.quantity = WebPosResource.GetInt(11848);
 			this.buttonsPanel.Controls.Clear();
-			this.buttonsPanel.AutoScroll = WebPosResource.amq(11852) != 0;
-			this.updating = (WebPosResource.amq(11856) != 0);
+			this.buttonsPanel.AutoScroll = WebPosResource.GetInt(11852) != 0;
+			this.updating = (WebPosResource.GetInt(11856) != 0);
 			if (refreshLayout)
 			{
 				this.PerformLayout();
@@ -402,7 +402,7 @@ namespace App
 		public void SetPrice(decimal m)
 		{
 			this.price = m;
-			this.priceLabel.Text = DecimalFormatter.__nab897fbdedfa502b2d839b6a(m, WebPosResource.amq(5168), WebPosResource.amq(5172) != 0, WebPosResource.amq(5176) != 0) + WebPosKeyResource.amu(3132) + this.Unit + ((this.Disc != 0) ? (WebPosKeyResource.amu(3135) + this.Disc + WebPosKeyResource.amu(3148)) : string.Empty);
+			this.priceLabel.Text = DecimalFormatter.Format(m, WebPosResource.GetInt(5168), WebPosResource.GetInt(5172) != 0, WebPosResource.GetInt(5176) != 0) + WebPosKeyResource.GetString(3132) + this.Unit + ((this.Disc != 0) ? (WebPosKeyResource.GetString(3135) + this.Disc + WebPosKeyResource.GetString(3148)) : string.Empty);
 		}
 
 		public short GetDiscountPercent()
@@ -413,13 +413,13 @@ namespace App
 		public void SetDiscountPercent(short m)
 		{
 			this.discountPercent = m;
-			this.discountLabel.Text = DecimalFormatter.__nab897fbdedfa502b2d839b6a(m, WebPosResource.amq(5180), WebPosResource.amq(5184) != 0, WebPosResource.amq(5188) != 0);
-			this.totalLabel.Text = DecimalFormatter.__nab897fbdedfa502b2d839b6a(this.ComputeTotal(), WebPosResource.amq(5192), WebPosResource.amq(5196) != 0, WebPosResource.amq(5200) != 0);
+			this.discountLabel.Text = DecimalFormatter.Format(m, WebPosResource.GetInt(5180), WebPosResource.GetInt(5184) != 0, WebPosResource.GetInt(5188) != 0);
+			this.totalLabel.Text = DecimalFormatter.Format(this.ComputeTotal(), WebPosResource.GetInt(5192), WebPosResource.GetInt(5196) != 0, WebPosResource.GetInt(5200) != 0);
 		}
 
 		public decimal ComputeTotal()
 		{
-			return this.discountPercent * this.price * (WebPosResource.amq(5204) - (decimal)this.Disc / WebPosResource.amq(5208));
+			return this.discountPercent * this.price * (WebPosResource.GetInt(5204) - (decimal)this.Disc / WebPosResource.GetInt(5208));
 		}
 
 		protected override void Dispose(bool disposing)
