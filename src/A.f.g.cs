@@ -18,94 +18,94 @@ namespace App
     }
     Panel pnlHeader;
     PictureBox lblCover;
-    ImageCaption lcdScreen;
+    ImageCaption holderCaption;
     Panel picProvince;
-    Label lblCardName, lblTitle1, lblAddCustWarn, lblEtag;
-    Button btnCardScan;
-    Label lblAddCustomer, lblMessag;
-    Button btnEtagScan;
+    Label messageLabel, titleLabel, lblAddCustWarn, lblEtag;
+    Button findCardButton;
+    Label lblAddCustomer, balanceLabel;
+    Button amountButton;
     TextBox txtDate, txtMinute, txtHour, txtRemarks, txtDay;
     Label lblPlateNo;
-    Button btnPhotoTaken;
-    Label lblStatusBar;
+    Button clearButton;
+    Label versionLabel;
     System.ComponentModel.IContainer components;
     SynchronizationContext sync;
     bool isConnected;
-    System.Threading.Timer tmDTime;
-    DateTime dt;
-    int nTextDate, nTextTime, nvSec;
+    System.Threading.Timer clockTimer;
+    DateTime now;
+    int lastDay, lastHour, lastMinute;
     byte nnvSec;
-    System.Threading.Timer tmrReload;
-    bool enableTimer;
+    System.Threading.Timer messageTimer;
+    bool messagePending;
     uint prevCardSN;
-    byte[] prevCardSerialNo;
-    SubRec subrec;
+    byte[] lastSerial;
+    SubRec currentCard;
     ushort nvShopId;
     string id_, nvToken;
-    bool isBusy, isLoaded, isPaused;
+    bool isBusy, readerReady, isPaused;
     byte readerMode, retryCount;
     decimal pendingAmount;
-    DialogForm messageDialog, confirmDialog, amountDialog;
+    DialogForm searchDialog, confirmDialog, amountDialog;
     short dupCardTime;
     decimal lastAmount;
     int posNo;
     string posCode;
     public CardTerminalForm()
     {
-      nTextDate = WebPosResource.GetInt(4308);
-      nTextTime = WebPosResource.GetInt(4312);
-      nvSec = WebPosResource.GetInt(4316);
+      lastDay = WebPosResource.GetInt(4308);
+      lastHour = WebPosResource.GetInt(4312);
+      lastMinute = WebPosResource.GetInt(4316);
       id_ = nvToken = String.Empty;
       dupCardTime = (short)WebPosResource.GetInt(4320);
-      InitFormUI();
+      InitializeComponent();
       sync = SynchronizationContext.Current;
       Text = string.Concat(WebPosKeyResource.GetString(2680), AppConfig.Version);
-      dt = DateTime.Now; var watch = ClockTick().ConfigureAwait(WebPosResource.GetInt(4324) != 0);
+      now = DateTime.Now; var watch = RefreshClock().ConfigureAwait(WebPosResource.GetInt(4324) != 0);
       posNo = Settings.Default.ServiceId;
-      Task.Run(InitUI);
+      Task.Run(MonitorReader);
       posCode = Settings.Default.StationCode;
-      if (posCode.Length == 0) { ScheduleRefresh(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(4328)); return; }
+      if (posCode.Length == 0) { ShowMessage(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(4328)); return; }
       reader = new CardReader();
       desfire = new DesfireCard(((ICardDevice)reader).Port);
       SetupHub();
       HubConnect();
-      var register = CallRegister().ConfigureAwait(WebPosResource.GetInt(4332) != 0);
-      StartScan();
-      tmDTime = new System.Threading.Timer(Clockwise);
-      tmDTime.Change(WebPosResource.GetInt(4336), WebPosResource.GetInt(4340));
+      var register = RegisterPushes().ConfigureAwait(WebPosResource.GetInt(4332) != 0);
+      StartReader();
+      clockTimer = new System.Threading.Timer(ClockTick);
+      clockTimer.Change(WebPosResource.GetInt(4336), WebPosResource.GetInt(4340));
     }
     protected override void Dispose(bool disposing)
     {
       if (disposing) { if (components != null) components.Dispose(); }
       base.Dispose(disposing);
     }
-    async void ScheduleRefresh(string cardName, int interval)
+    async void ShowMessage(string text, int timeout)
     {
-      if (enableTimer && cardName.Length == 0) return;
+      if (messagePending && text.Length == 0) return;
       await sync;
-      if (cardName.Length == 0)
+      if (text.Length == 0)
       {
-        lblCardName.Visible = WebPosResource.GetInt(10928) != 0;
+        messageLabel.Visible = WebPosResource.GetInt(10928) != 0;
         return;
       }
-      lblCardName.ForeColor = cardName.Substring(WebPosResource.GetInt(10932), WebPosResource.GetInt(10936)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Blue;
-      lblCardName.Text = cardName.Substring(WebPosResource.GetInt(10940));
-      lblCardName.Visible = WebPosResource.GetInt(10944) != 0;
-      lblCardName.BringToFront();
-      lblCardName.Refresh();
-      if (interval > WebPosResource.GetInt(10948))
+      messageLabel.ForeColor = text.Substring(WebPosResource.GetInt(10932), WebPosResource.GetInt(10936)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Blue;
+      messageLabel.Text = text.Substring(WebPosResource.GetInt(10940));
+      messageLabel.Visible = WebPosResource.GetInt(10944) != 0;
+      messageLabel.BringToFront();
+      messageLabel.Refresh();
+      if (timeout > WebPosResource.GetInt(10948))
       {
-        enableTimer = WebPosResource.GetInt(10952) != 0;
-        tmrReload = new System.Threading.Timer(LagTime, null, interval, WebPosResource.GetInt(10956));
+        messagePending = WebPosResource.GetInt(10952) != 0;
+        messageTimer = new System.Threading.Timer(MessageTimeout, null, timeout, WebPosResource.GetInt(10956));
       }
     }
-    async void SendCardData(ListItemPanel card)
+    async void SelectCard(ListItemPanel card)
     {
       if (card == null)
       {
-        lcdScreen.Clear();
-        lblMessag.Text = "";
-        subrec = null;
+        holderCaption.Clear();
+        balanceLabel.Text = "";
+        currentCard = null;
         return;
       }
       uint cardNumber = card.Id;
@@ -119,49 +119,49 @@ namespace App
     }
     async void LoadCardHolder()
     {
-      if (subrec == null) return;
+      if (currentCard == null) return;
       await sync;
       pendingAmount = new decimal(WebPosResource.GetInt(11040));
-      lblMessag.Text = WebPosKeyResource.GetString(4344);
-      await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6664), subrec.Id), null, null, WebPosResource.GetInt(11044));
-      lcdScreen.SetText(subrec.Name);
-      var photoPath = Path.Combine(Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Path.GetFileName(subrec.Filename));
+      balanceLabel.Text = WebPosKeyResource.GetString(4344);
+      await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(11044));
+      holderCaption.SetText(currentCard.Name);
+      var photoPath = Path.Combine(Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Path.GetFileName(currentCard.Filename));
       if (File.Exists(photoPath))
       {
-        lcdScreen.SetPictureName(photoPath);
+        holderCaption.SetPictureName(photoPath);
       } else
       {
-        lcdScreen.SetPictureName(string.Empty);
-        if (subrec.Filename.Length == 0) return;
-        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)subrec.CardType], subrec.Photo);
-        if (lookupResult.Length != 0) lcdScreen.SetPictureName(photoPath);
+        holderCaption.SetPictureName(string.Empty);
+        if (currentCard.Filename.Length == 0) return;
+        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
+        if (lookupResult.Length != 0) holderCaption.SetPictureName(photoPath);
       }
-      lcdScreen.Visible = WebPosResource.GetInt(11072) != 0;
+      holderCaption.Visible = WebPosResource.GetInt(11072) != 0;
     }
-    async Task ClockTick()
+    async Task RefreshClock()
     {
-      if (dt.Minute == nvSec) return;
+      if (now.Minute == lastMinute) return;
       await sync;
-      var hour = dt.Hour;
-      if (hour != nTextTime)
+      var hour = now.Hour;
+      if (hour != lastHour)
       {
-        nTextTime = hour;
+        lastHour = hour;
         var hour12 = hour <= WebPosResource.GetInt(11148) ? hour == 0 ? WebPosResource.GetInt(11156) : hour : hour - WebPosResource.GetInt(11152);
         txtHour.Text = hour12.ToString();
         if (hubService != null)
           await hubService.Invoke(WebPosKeyResource.GetString(6226), null, null, WebPosResource.GetInt(11160));
       }
-      nvSec = dt.Minute;
-      txtMinute.Text = string.Concat(nvSec.ToString().PadLeft(WebPosResource.GetInt(11176), (char)WebPosResource.GetInt(11180)),
+      lastMinute = now.Minute;
+      txtMinute.Text = string.Concat(lastMinute.ToString().PadLeft(WebPosResource.GetInt(11176), (char)WebPosResource.GetInt(11180)),
         hour < WebPosResource.GetInt(11184) ? WebPosKeyResource.GetString(6244) : WebPosKeyResource.GetString(6237));
-      if (dt.Day != nTextDate)
+      if (now.Day != lastDay)
       {
-        nTextDate = dt.Day;
-        txtDate.Text = TimeFormatter.Format(dt);
-        txtDay.Text = dt.DayOfWeek.ToString().Substring(WebPosResource.GetInt(11188), WebPosResource.GetInt(11192));
+        lastDay = now.Day;
+        txtDate.Text = TimeFormatter.Format(now);
+        txtDay.Text = now.DayOfWeek.ToString().Substring(WebPosResource.GetInt(11188), WebPosResource.GetInt(11192));
       }
     }
-    async Task QueryCard()
+    async Task ReadCard()
     {
       try
       {
@@ -176,9 +176,9 @@ namespace App
     async void ClearSelection(bool clearMessage)
     {
       await sync;
-      subrec = null;
-      lcdScreen.Clear();
-      if (clearMessage) lblMessag.Text = string.Empty;
+      currentCard = null;
+      holderCaption.Clear();
+      if (clearMessage) balanceLabel.Text = string.Empty;
     }
     async Task RequestSync()
     {
@@ -187,7 +187,7 @@ namespace App
     async void SetAmount(decimal amount)
     {
       lastAmount = amount;
-      await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6980), subrec.Id, amount, posNo),
+      await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6980), currentCard.Id, amount, posNo),
         () => OnAmountAccepted(amount), OnSendFailed, WebPosResource.GetInt(11704));
     }
   }

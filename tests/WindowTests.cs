@@ -85,19 +85,19 @@ namespace WebPos.Tests
 		{
 			CardReaderForm cashier = new CardReaderForm();
 			cashier.Show();
-			ImageCaption holder = Get<ImageCaption>(cashier, "imageCaption");
-			Label balance = Get<Label>(cashier, "messageLabel");
+			ImageCaption holder = Get<ImageCaption>(cashier, "holderCaption");
+			Label balance = Get<Label>(cashier, "balanceLabel");
 			QuantityEditor sale = Get<QuantityEditor>(cashier, "quantityEditor");
 			File.WriteAllText(Card, "04A1B2C3");
 			Until(() => Text(holder) == "Ana Lopez" && balance.Text == "50.00" && File.Exists(Get<PictureBox>(holder, "picture").ImageLocation));
-			ItemListControl favourites = Get<ItemListControl>(cashier, "itemList");
+			ItemListControl favourites = Get<ItemListControl>(cashier, "favouriteList");
 			Until(() => Tags(favourites).Count == 4);
 			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
 			Until(() => sale.GetCount() == 1);
 			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
 			Until(() => sale.GetTotal() == 9.00m);
 			Tags(favourites).Single(tag => tag.GetValueText() == "Coffee").PerformClick();
-			Until(() => sale.GetCount() == 2 && Get<Label>(cashier, "priceLabel").Text == "10.60");
+			Until(() => sale.GetCount() == 2 && Get<Label>(cashier, "totalLabel").Text == "10.60");
 			Call(sale.Lines.Single(line => line.GetUnitText() == "Coffee").Controls[0], "OnClick", EventArgs.Empty);
 			Until(() => sale.GetCount() == 1 && sale.GetTotal() == 9.00m);
 			Get<Button>(cashier, "payButton").PerformClick();
@@ -116,8 +116,8 @@ namespace WebPos.Tests
 			CardReaderForm cashier = new CardReaderForm();
 			cashier.Show();
 			QuantityEditor sale = Get<QuantityEditor>(cashier, "quantityEditor");
-			Until(() => orders.Controls.Count == 2 && Tags(Get<ItemListControl>(cashier, "itemList")).Count == 4);
-			Tags(Get<ItemListControl>(cashier, "itemList")).Single(tag => tag.GetValueText() == "Water").PerformClick();
+			Until(() => orders.Controls.Count == 2 && Tags(Get<ItemListControl>(cashier, "favouriteList")).Count == 4);
+			Tags(Get<ItemListControl>(cashier, "favouriteList")).Single(tag => tag.GetValueText() == "Water").PerformClick();
 			Until(() => sale.GetCount() == 1);
 			InDialog<InputPad>(pad => Press(pad, "1", "2", ".", "5", "+", "7", ".", "5", "OK"));
 			InDialog<AmountPad>(pad =>
@@ -127,7 +127,7 @@ namespace WebPos.Tests
 				Press(pad, "7", "OK");
 			});
 			Get<Button>(cashier, "payButton").PerformClick();
-			Assert.Equal("20.00", Get<Label>(cashier, "amountLabel").Text);
+			Assert.Equal("20.00", Get<Label>(cashier, "paidLabel").Text);
 			Assert.Equal("19.00", Get<Label>(cashier, "changeLabel").Text);
 			Until(() => orders.Controls.OfType<SalesPanel>().Any(ticket => Get<Label>(ticket, "numberLabel").Text == "7") && sale.GetCount() == 0);
 		});
@@ -137,9 +137,9 @@ namespace WebPos.Tests
 		{
 			CardReaderForm cashier = new CardReaderForm();
 			cashier.Show();
-			ImageCaption holder = Get<ImageCaption>(cashier, "imageCaption");
-			Label balance = Get<Label>(cashier, "messageLabel");
-			Until(() => Get<SearchHubService>(cashier, "hub") != null && Tags(Get<ItemListControl>(cashier, "itemList")).Count == 4);
+			ImageCaption holder = Get<ImageCaption>(cashier, "holderCaption");
+			Label balance = Get<Label>(cashier, "balanceLabel");
+			Until(() => Get<SearchHubService>(cashier, "hub") != null && Tags(Get<ItemListControl>(cashier, "favouriteList")).Count == 4);
 			Get<TextBox>(cashier, "inputBox").Text = "lopez";
 			InDialog<SearchBoxControl>(box =>
 			{
@@ -147,13 +147,13 @@ namespace WebPos.Tests
 				Call(second, "SelectItem");
 				box.OkButton.PerformClick();
 			});
-			Get<Button>(cashier, "enterButton").PerformClick();
+			Get<Button>(cashier, "findButton").PerformClick();
 			Until(() => Text(holder) == "Carla Lopez" && balance.Text == "0.00");
 			foreach (bool yes in new[] { false, true })
 			{
 				InDialog<InputPad>(pad => Press(pad, "5", "OK"));
 				InDialog<ConfirmPopup>(confirm => (yes ? confirm.YesButton : confirm.NoButton).PerformClick());
-				Get<Button>(cashier, "rebateButton").PerformClick();
+				Get<Button>(cashier, "topUpButton").PerformClick();
 				DateTime end = DateTime.Now.AddSeconds(2);
 				Until(() => DateTime.Now > end);
 				Assert.Equal(yes ? "5.00" : "0.00", balance.Text);
@@ -166,7 +166,7 @@ namespace WebPos.Tests
 			Settings.Default["StationCode"] = string.Empty;
 			CardReaderForm cashier = new CardReaderForm();
 			CardTerminalForm terminal = new CardTerminalForm();
-			Label status = Get<Label>(cashier, "statusLabel"), terminalStatus = Get<Label>(terminal, "lblCardName");
+			Label status = Get<Label>(cashier, "messageLabel"), terminalStatus = Get<Label>(terminal, "messageLabel");
 			Until(() => status.Text == "Station code is not set" && status.BackColor == Color.Red && terminalStatus.ForeColor == Color.Red);
 			Assert.Null(Get<SearchHubService>(cashier, "hub"));
 			Assert.Null(Get<SearchHubService>(terminal, "hubService"));
@@ -180,9 +180,9 @@ namespace WebPos.Tests
 		{
 			CardTerminalForm terminal = new CardTerminalForm();
 			terminal.Show();
-			ImageCaption screen = Get<ImageCaption>(terminal, "lcdScreen");
-			Label balance = Get<Label>(terminal, "lblMessag"), message = Get<Label>(terminal, "lblCardName");
-			Button amount = Get<Button>(terminal, "btnEtagScan");
+			ImageCaption screen = Get<ImageCaption>(terminal, "holderCaption");
+			Label balance = Get<Label>(terminal, "balanceLabel"), message = Get<Label>(terminal, "messageLabel");
+			Button amount = Get<Button>(terminal, "amountButton");
 			Until(() => Get<SearchHubService>(terminal, "hubService") != null);
 			File.WriteAllText(Card, "04D4E5F6");
 			Until(() => Text(screen) == "Ben Carter" && balance.Text == "12.50" && File.Exists(Get<PictureBox>(screen, "picture").ImageLocation));
@@ -195,7 +195,7 @@ namespace WebPos.Tests
 				Call(Get<FlowLayoutPanel>(Open<SearchBoxControl>(), "ResultPanel").Controls[0], "SelectItem");
 				Open<SearchBoxControl>().OkButton.PerformClick();
 			});
-			Get<Button>(terminal, "btnCardScan").PerformClick();
+			Get<Button>(terminal, "findCardButton").PerformClick();
 			Until(() => Text(screen) == "David Kim" && balance.Text == "100.00");
 			Server.Stop();
 			InDialog<InputPad>(pad => Press(pad, "1", "OK"));

@@ -21,10 +21,10 @@ namespace App {
 		private int lastHour = WebPosResource.GetInt(7512);
 		private int lastMinute = WebPosResource.GetInt(7516);
 		private byte mode;
-		private Timer statusTimer;
-		private bool statusIdle;
+		private Timer messageTimer;
+		private bool messagePending;
 		private uint sequenceNo;
-		private byte[] sessionKey;
+		private byte[] lastSerial;
 		private SubRec currentCard;
 		private ushort terminalNo;
 		private string pendingText = string.Empty;
@@ -34,47 +34,46 @@ namespace App {
 		private bool closing;
 		private byte readerType;
 		private byte posType;
-		private ushort storeId;
-		private decimal amount;
+		private ushort toServiceId;
+		private decimal balance;
 		private DialogForm amountDialog;
 		private DialogForm totalDialog;
-		private DialogForm messageDialog;
+		private DialogForm searchDialog;
 		private DialogForm confirmDialog;
 		private uint saleId;
 		private short quantity = (short)WebPosResource.GetInt(7520);
-		private decimal rebatePercent;
+		private decimal topUpAmount;
 		private int pollInterval;
-		private decimal balance;
-		private string accessKey;
+		private string stationCode;
 		private QuantityEditor quantityEditor;
-		private ItemListControl itemList;
-		private ItemListControl leftList;
-		private ItemListControl rightList;
+		private ItemListControl favouriteList;
+		private ItemListControl groupList;
+		private ItemListControl groupItemList;
 		private Dictionary<ushort, TextPair> itemTexts = new Dictionary<ushort, TextPair>();
 		private IContainer components;
 		private Panel headerPanel;
 		private PictureBox logoBox;
-		private ImageCaption imageCaption;
+		private ImageCaption holderCaption;
 		private Panel footerPanel;
 		private Label titleLabel;
-		private Label statusLabel;
-		private Label nameLabel;
-		private Button cancelButton;
-		private Label priceLabel;
+		private Label messageLabel;
+		private Label totalCaption;
+		private Button clearCardButton;
+		private Label totalLabel;
 		private Label quantityLabel;
 		private Button minusButton;
 		private Button plusButton;
 		private TextBox inputBox;
-		private Button enterButton;
-		private Label amountCaption;
-		private Label amountLabel;
+		private Button findButton;
+		private Label paidCaption;
+		private Label paidLabel;
 		private Label changeCaption;
 		private Label changeLabel;
 		private Button payButton;
-		private Label messageCaption;
-		private Label messageLabel;
+		private Label balanceCaption;
+		private Label balanceLabel;
 		private Label versionLabel;
-		private Button rebateButton;
+		private Button topUpButton;
 		private Button closeButton;
 		private TextBox dateBox;
 		private TextBox minuteBox;
@@ -91,19 +90,19 @@ namespace App {
 			now = DateTime.Now;
 			RefreshClockAsync().ConfigureAwait(WebPosResource.GetInt(7524) != 0);
 			pollInterval = Settings.Default.PollInterval;
-			storeId = Settings.Default.ToServiceId;
+			toServiceId = Settings.Default.ToServiceId;
 			BackColor = ColorTranslator.FromHtml(Settings.Default.BackColor);
 			Task.Run(new Action(MonitorReader));
-			accessKey = Settings.Default.StationCode;
-			if (accessKey.Length == 0) {
-				RefreshCardAsync(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(7528));
+			stationCode = Settings.Default.StationCode;
+			if (stationCode.Length == 0) {
+				ShowMessage(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(7528));
 				return;
 			}
-			keyPair = new CardReader();
-			keyExchange = new DesfireCard(((ICardDevice)keyPair).Port);
-			ClearStatus();
-			ResetDisplay();
-			UploadImageAsync().ConfigureAwait(WebPosResource.GetInt(7532) != 0);
+			reader = new CardReader();
+			desfire = new DesfireCard(((ICardDevice)reader).Port);
+			SetupHub();
+			ConnectAsync();
+			ReadCardAsync().ConfigureAwait(WebPosResource.GetInt(7532) != 0);
 			StartReader();
 			clockTimer = new Timer(OnClockTick);
 			clockTimer.Change(WebPosResource.GetInt(7536), WebPosResource.GetInt(7540));
@@ -118,77 +117,77 @@ namespace App {
 			base.Dispose(disposing);
 		}
 
-		private async void RefreshCardAsync(string status, int delayTimeout) {
-			if (statusIdle && status.Length == 0) {
+		private async void ShowMessage(string text, int timeout) {
+			if (messagePending && text.Length == 0) {
 				return;
 			}
 			await syncContext;
-			if (status.Length == 0) {
-				statusLabel.Visible = WebPosResource.GetInt(11984) != 0;
+			if (text.Length == 0) {
+				messageLabel.Visible = WebPosResource.GetInt(11984) != 0;
 				return;
 			}
-			statusLabel.BackColor = status.Substring(WebPosResource.GetInt(11988), WebPosResource.GetInt(11992)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Green;
-			statusLabel.Text = status.Substring(WebPosResource.GetInt(11996));
-			statusLabel.Visible = WebPosResource.GetInt(12000) != 0;
-			statusLabel.BringToFront();
-			statusLabel.Refresh();
-			if (delayTimeout > WebPosResource.GetInt(12004)) {
-				statusIdle = WebPosResource.GetInt(12008) != 0;
-				statusTimer = new Timer(OnStatusTimeout, null, delayTimeout, WebPosResource.GetInt(12012));
+			messageLabel.BackColor = text.Substring(WebPosResource.GetInt(11988), WebPosResource.GetInt(11992)) == WebPosKeyResource.GetString(1324) ? Color.Red : Color.Green;
+			messageLabel.Text = text.Substring(WebPosResource.GetInt(11996));
+			messageLabel.Visible = WebPosResource.GetInt(12000) != 0;
+			messageLabel.BringToFront();
+			messageLabel.Refresh();
+			if (timeout > WebPosResource.GetInt(12004)) {
+				messagePending = WebPosResource.GetInt(12008) != 0;
+				messageTimer = new Timer(MessageTimeout, null, timeout, WebPosResource.GetInt(12012));
 			}
 		}
 
-		private async void SaveCardAsync(ListItemPanel panel) {
-			if (panel == null) {
-				imageCaption.Clear();
-				messageLabel.Text = "";
+		private async void SelectCardAsync(ListItemPanel card) {
+			if (card == null) {
+				holderCaption.Clear();
+				balanceLabel.Text = "";
 				currentCard = null;
 				return;
 			}
-			uint cardId = panel.Id;
-			byte cardType = HexConverter.ToByte(panel.Extra[WebPosResource.GetInt(12032)]);
+			uint cardId = card.Id;
+			byte cardType = HexConverter.ToByte(card.Extra[WebPosResource.GetInt(12032)]);
 			string request = string.Concat(WebPosKeyResource.GetString(6655), cardId, WebPosKeyResource.GetString(874), cardType);
 			await hub.Invoke(request, null, null, WebPosResource.GetInt(12056));
 		}
 
-		private async void ReaderPollAsync(PriceTag tag) {
-			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
+		private async void AddFavouriteAsync(PriceTag tag) {
+			await AddItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
 		}
 
-		private async void LogAsync(PriceTag tag) {
-			rightList.SetText(tag.GetValueText());
+		private async void OpenGroupAsync(PriceTag tag) {
+			groupItemList.SetText(tag.GetValueText());
 			string request = string.Concat(WebPosKeyResource.GetString(7019), readerType, WebPosKeyResource.GetString(874), tag.Id);
 			await hub.Invoke(request, null, null, WebPosResource.GetInt(12136));
 		}
 
-		private async void SyncAsync(PriceTag tag) {
-			await SaveItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
+		private async void AddGroupItemAsync(PriceTag tag) {
+			await AddItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
 		}
 
-		private async Task SaveItemAsync(ushort customer, string code, string name) {
-			itemTexts[customer] = new TextPair { Primary = code, Secondary = name };
+		private async Task AddItemAsync(ushort itemId, string code, string name) {
+			itemTexts[itemId] = new TextPair { Primary = code, Secondary = name };
 			short count = quantity;
 			quantity = (short)WebPosResource.GetInt(12192);
 			decimal price;
 			byte discount;
-			uint itemId = quantityEditor.FindItem(customer, out price, out discount);
-			if (itemId == 0u) {
-				string request = string.Format(WebPosKeyResource.GetString(7032), posType, terminalNo, saleId, customer, count, quantityEditor.GetCount() + WebPosResource.GetInt(12224), currentCard == null ? (uint)WebPosResource.GetInt(12232) : currentCard.Id, amount - quantityEditor.GetTotal());
+			uint lineId = quantityEditor.FindItem(itemId, out price, out discount);
+			if (lineId == 0u) {
+				string request = string.Format(WebPosKeyResource.GetString(7032), posType, terminalNo, saleId, itemId, count, quantityEditor.GetCount() + WebPosResource.GetInt(12224), currentCard == null ? (uint)WebPosResource.GetInt(12232) : currentCard.Id, balance - quantityEditor.GetTotal());
 				await hub.Invoke(request, null, null, WebPosResource.GetInt(12240));
 				return;
 			}
 			if (currentCard != null) {
 				decimal lineValue = count * price * (WebPosResource.GetInt(12256) - discount) / new decimal(WebPosResource.GetInt(12260));
-				if (!(amount >= quantityEditor.GetTotal() + lineValue)) {
-					RefreshCardAsync(WebPosKeyResource.GetString(7140), WebPosResource.GetInt(12280));
+				if (!(balance >= quantityEditor.GetTotal() + lineValue)) {
+					ShowMessage(WebPosKeyResource.GetString(7140), WebPosResource.GetInt(12280));
 					return;
 				}
 			}
-			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7111), itemId, count), null, null, WebPosResource.GetInt(12264));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7111), lineId, count), null, null, WebPosResource.GetInt(12264));
 		}
 
-		internal async void DeviceCountAsync(uint id) {
-			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7225), id), null, null, WebPosResource.GetInt(12304));
+		internal async void RemoveLineAsync(uint lineId) {
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7225), lineId), null, null, WebPosResource.GetInt(12304));
 		}
 
 		public struct ItemRec {
@@ -206,27 +205,27 @@ namespace App {
 				return;
 			}
 			await syncContext;
-			amount = new decimal(WebPosResource.GetInt(12344));
-			messageLabel.Text = WebPosKeyResource.GetString(4344);
+			balance = new decimal(WebPosResource.GetInt(12344));
+			balanceLabel.Text = WebPosKeyResource.GetString(4344);
 			await hub.Invoke(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(12348));
-			imageCaption.SetText(currentCard.Name);
+			holderCaption.SetText(currentCard.Name);
 			string path = Path.Combine(Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Path.GetFileName(currentCard.Filename));
 			if (File.Exists(path)) {
-				imageCaption.SetPictureName(path);
+				holderCaption.SetPictureName(path);
 			} else {
-				imageCaption.SetPictureName(string.Empty);
+				holderCaption.SetPictureName(string.Empty);
 				if (currentCard.Filename.Length == 0) {
 					return;
 				}
 				try {
 					string result = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(path), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
 					if (result.Length != 0) {
-						imageCaption.SetPictureName(path);
+						holderCaption.SetPictureName(path);
 					}
 				} catch {
 				}
 			}
-			imageCaption.Visible = WebPosResource.GetInt(12380) != 0;
+			holderCaption.Visible = WebPosResource.GetInt(12380) != 0;
 		}
 
 		private async Task RefreshClockAsync() {
@@ -252,44 +251,44 @@ namespace App {
 			}
 		}
 
-		private async Task UploadImageAsync() {
+		private async Task ReadCardAsync() {
 			try {
-				keyPair.Select((byte)WebPosResource.GetInt(12524), (ReaderMode)WebPosResource.GetInt(12528), (byte)WebPosResource.GetInt(12532));
-				byte[] key = keyExchange.ReadFile((byte)WebPosResource.GetInt(12536), (byte)WebPosResource.GetInt(12540));
-				string keyText = HexConverter.ToHex(key);
-				await hub.Invoke(string.Concat(WebPosKeyResource.GetString(6690), keyText), null, null, WebPosResource.GetInt(12544));
+				reader.Select((byte)WebPosResource.GetInt(12524), (ReaderMode)WebPosResource.GetInt(12528), (byte)WebPosResource.GetInt(12532));
+				byte[] contents = desfire.ReadFile((byte)WebPosResource.GetInt(12536), (byte)WebPosResource.GetInt(12540));
+				string hex = HexConverter.ToHex(contents);
+				await hub.Invoke(string.Concat(WebPosKeyResource.GetString(6690), hex), null, null, WebPosResource.GetInt(12544));
 			} catch {
 			}
 		}
 
-		private async void ResetCardAsync(bool soonBack) {
+		private async void ResetCardAsync(bool clearMessage) {
 			await syncContext;
 			currentCard = null;
-			imageCaption.Clear();
-			if (soonBack) {
-				messageLabel.Text = string.Empty;
+			holderCaption.Clear();
+			if (clearMessage) {
+				balanceLabel.Text = string.Empty;
 			}
 		}
 
-		private async Task NotifyAsync() {
+		private async Task RequestSyncAsync() {
 			await hub.Invoke(WebPosKeyResource.GetString(6868), null, null, WebPosResource.GetInt(13064));
 		}
 
-		private async void PrintReceiptAsync(string alias, string key) {
-			string request = string.Format(WebPosKeyResource.GetString(6900), alias, Convert.ToBase64String(Encoding.UTF8.GetBytes(key)), accessKey);
+		private async void PrintReceiptAsync(string saleNo, string receipt) {
+			string request = string.Format(WebPosKeyResource.GetString(6900), saleNo, Convert.ToBase64String(Encoding.UTF8.GetBytes(receipt)), stationCode);
 			await hub.Invoke(request, null, null, WebPosResource.GetInt(13112));
 		}
 
-		private async void SetBalanceAsync(decimal percent) {
-			rebatePercent = percent;
-			await hub.Invoke(string.Format(WebPosKeyResource.GetString(6980), currentCard.Id, percent, terminalNo), null, null, WebPosResource.GetInt(13144));
+		private async void SendTopUpAsync(decimal value) {
+			topUpAmount = value;
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(6980), currentCard.Id, value, terminalNo), null, null, WebPosResource.GetInt(13144));
 		}
 
-		private async void AttachHandlerAsync() {
-			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7411), saleId), new Action(OnThankStarted), null, WebPosResource.GetInt(13176));
+		private async void CloseSaleAsync() {
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7411), saleId), new Action(OnSaleClosed), null, WebPosResource.GetInt(13176));
 		}
 
-		private async void DisconnectAsync() {
+		private async void StartSearchAsync() {
 			await SearchAsync();
 		}
 
@@ -307,15 +306,15 @@ namespace App {
 			}
 		}
 
-		private async void SubmitAmountAsync(decimal due, decimal value, decimal paid) {
-			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13340) : WebPosResource.GetInt(13336)), currentCard == null ? (uint)WebPosResource.GetInt(13348) : currentCard.Id, due, value, terminalNo, storeId, paid);
-			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13372));
+		private async void SendCardPaymentAsync(decimal due, decimal value, decimal queueNo) {
+			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13340) : WebPosResource.GetInt(13336)), currentCard == null ? (uint)WebPosResource.GetInt(13348) : currentCard.Id, due, value, terminalNo, toServiceId, queueNo);
+			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13372));
 		}
 
-		private async void ApplyAmountAsync(decimal due, decimal value) {
-			amountLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(13404), WebPosResource.GetInt(13408) != 0, WebPosResource.GetInt(13412) != 0);
+		private async void PayByCardAsync(decimal due, decimal value) {
+			paidLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(13404), WebPosResource.GetInt(13408) != 0, WebPosResource.GetInt(13412) != 0);
 			changeLabel.Text = DecimalFormatter.Format(value - due, WebPosResource.GetInt(13416), WebPosResource.GetInt(13420) != 0, WebPosResource.GetInt(13424) != 0);
-			if (storeId != 0) {
+			if (toServiceId != 0) {
 				DialogForm dialog = new DialogForm();
 				AmountPad pad = new AmountPad();
 				pad.SetAmountText(WebPosKeyResource.GetString(7573));
@@ -325,25 +324,25 @@ namespace App {
 				pad.SetAmount(new decimal(WebPosResource.GetInt(13516)));
 				pad.Dialog = dialog;
 				pad.AllowDecimal = WebPosResource.GetInt(13520) != 0;
-				pad.AmountEntered += paid => SubmitAmountAsync(due, value, paid);
+				pad.AmountEntered += queueNo => SendCardPaymentAsync(due, value, queueNo);
 				dialog.Controls.Add(pad);
 				dialog.ShowDialog();
 				inputBox.Focus();
 				return;
 			}
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13448) : WebPosResource.GetInt(13444)), currentCard == null ? (uint)WebPosResource.GetInt(13456) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13476), WebPosResource.GetInt(13484));
-			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13488));
+			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13488));
 		}
 
-		private async void SubmitTotalsAsync(decimal due, decimal value, decimal paid) {
-			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13588), currentCard == null ? (uint)WebPosResource.GetInt(13596) : currentCard.Id, due, value, terminalNo, storeId, paid);
-			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13620));
+		private async void SendCashPaymentAsync(decimal due, decimal value, decimal queueNo) {
+			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13588), currentCard == null ? (uint)WebPosResource.GetInt(13596) : currentCard.Id, due, value, terminalNo, toServiceId, queueNo);
+			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13620));
 		}
 
-		private async void ApplyTotalsAsync(decimal due, decimal value) {
-			amountLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(13652), WebPosResource.GetInt(13656) != 0, WebPosResource.GetInt(13660) != 0);
+		private async void PayCashAsync(decimal due, decimal value) {
+			paidLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(13652), WebPosResource.GetInt(13656) != 0, WebPosResource.GetInt(13660) != 0);
 			changeLabel.Text = DecimalFormatter.Format(value - due, WebPosResource.GetInt(13664), WebPosResource.GetInt(13668) != 0, WebPosResource.GetInt(13672) != 0);
-			if (storeId != 0) {
+			if (toServiceId != 0) {
 				DialogForm dialog = new DialogForm();
 				AmountPad pad = new AmountPad();
 				pad.SetAmountText(WebPosKeyResource.GetString(7573));
@@ -353,14 +352,14 @@ namespace App {
 				pad.SetAmount(new decimal(WebPosResource.GetInt(13760)));
 				pad.Dialog = dialog;
 				pad.AllowDecimal = WebPosResource.GetInt(13764) != 0;
-				pad.AmountEntered += paid => SubmitTotalsAsync(due, value, paid);
+				pad.AmountEntered += queueNo => SendCashPaymentAsync(due, value, queueNo);
 				dialog.Controls.Add(pad);
 				dialog.ShowDialog();
 				inputBox.Focus();
 				return;
 			}
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13692), currentCard == null ? (uint)WebPosResource.GetInt(13700) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13720), WebPosResource.GetInt(13728));
-			await hub.Invoke(request, new Action(OnAmountApplied), null, WebPosResource.GetInt(13732));
+			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13732));
 		}
 
 		private async void HandleKeyAsync(KeyEventArgs e) {
@@ -371,11 +370,11 @@ namespace App {
 			await SearchAsync();
 		}
 
-		private async void ReadTagAsync(ListItemPanel panel) {
-			if (panel == null) {
+		private async void AddFoundItemAsync(ListItemPanel item) {
+			if (item == null) {
 				return;
 			}
-			await SaveItemAsync((ushort)panel.Id, panel.GetTitle(), panel.Extra[WebPosResource.GetInt(13824)]);
+			await AddItemAsync((ushort)item.Id, item.GetTitle(), item.Extra[WebPosResource.GetInt(13824)]);
 		}
 
 		internal struct TextPair {

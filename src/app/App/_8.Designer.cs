@@ -117,7 +117,7 @@ namespace App
 			Size = new Size(480, 24);
 			Controls.AddRange(new Control[] { unitLabel, discountLabel, priceLabel, totalLabel });
 			foreach (Control control in new Control[] { this, unitLabel, discountLabel, priceLabel, totalLabel })
-				control.Click += (sender, e) => Controller?.DeviceCountAsync(DetId);
+				control.Click += (sender, e) => Controller?.RemoveLineAsync(DetId);
 		}
 	}
 }
