@@ -47,11 +47,11 @@ namespace WebPos.Tests
 			Assert.Equal(2, Get<FlowLayoutPanel>(ticket, "flowPanel").Controls.Count);
 			foreach (OrderStatus next in new[] { OrderStatus.Ready, OrderStatus.Done })
 			{
-				ticket.Loaded(ticket);
+				ticket.Clicked(ticket);
 				Until(() => ticket.GetStatus() == next && Get<Label>(ticket, "statusLabel").Text == next.ToString());
 			}
 			Assert.Equal(Color.SteelBlue, Get<Label>(ticket, "statusLabel").BackColor);
-			ticket.Loaded(ticket);
+			ticket.Clicked(ticket);
 			Label message = Get<Label>(board, "messageLabel");
 			Until(() => message.Visible && message.BackColor == Color.Red);
 			Until(() => !message.Visible);
@@ -98,7 +98,7 @@ namespace WebPos.Tests
 			Until(() => sale.GetTotal() == 9.00m);
 			Tags(favourites).Single(tag => tag.GetValueText() == "Coffee").PerformClick();
 			Until(() => sale.GetCount() == 2 && Get<Label>(cashier, "totalLabel").Text == "10.60");
-			Call(sale.Lines.Single(line => line.GetUnitText() == "Coffee").Controls[0], "OnClick", EventArgs.Empty);
+			Call(sale.Lines.Single(line => line.GetName() == "Coffee").Controls[0], "OnClick", EventArgs.Empty);
 			Until(() => sale.GetCount() == 1 && sale.GetTotal() == 9.00m);
 			Get<Button>(cashier, "payButton").PerformClick();
 			Until(() => balance.Text == "41.00" && sale.GetCount() == 0);

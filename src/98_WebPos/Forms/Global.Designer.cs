@@ -49,13 +49,13 @@ namespace App
 				Controls.Add(key);
 				return key;
 			}
-			upperTextBox = new TextBox { Bounds = new Rectangle(5, 5, 526, 30), Font = new Font(FontFamily.GenericSansSerif, 14) };
-			miniLabel = new Label { Bounds = new Rectangle(5, 38, 526, 20) };
-			Controls.AddRange(new Control[] { upperTextBox, miniLabel });
+			inputTextBox = new TextBox { Bounds = new Rectangle(5, 5, 526, 30), Font = new Font(FontFamily.GenericSansSerif, 14) };
+			promptLabel = new Label { Bounds = new Rectangle(5, 38, 526, 20) };
+			Controls.AddRange(new Control[] { inputTextBox, promptLabel });
 			bt7 = Key("7", 0, 0); bt8 = Key("8", 1, 0); bt9 = Key("9", 2, 0);
 			btAdd = Key("+", 3, 0, "+"); btSub = Key("-", 4, 0, "-"); btMul = Key("×", 5, 0, "*"); btDiv = Key("÷", 6, 0, "/"); btMod = Key("mod", 7, 0, "%");
 			bt4 = Key("4", 0, 1); bt5 = Key("5", 1, 1); bt6 = Key("6", 2, 1);
-			btLeft = Key("(", 3, 1, "("); btRight = Key(")", 4, 1, ")"); btInv = Key("1/x", 5, 1); btSqare = Key("x²", 6, 1); btCbrt = Key("∛x", 7, 1);
+			btLeft = Key("(", 3, 1, "("); btRight = Key(")", 4, 1, ")"); btInv = Key("1/x", 5, 1); btSquare = Key("x²", 6, 1); btCbrt = Key("∛x", 7, 1);
 			bt1 = Key("1", 0, 2); bt2 = Key("2", 1, 2); bt3 = Key("3", 2, 2);
 			btNaturalLog = Key("ln", 3, 2); btE = Key("ℯ", 4, 2); btDel = Key("Del", 5, 2); bt500 = Key("$500", 6, 2, 500m); bt100 = Key("$100", 7, 2, 100m);
 			bt0 = Key("0", 0, 3); btDot = Key(".", 1, 3);
@@ -107,11 +107,11 @@ namespace App
 				SetInputText(text.Substring(0, Math.Max(0, text.Length - 1)));
 			else if (key == btE)
 				SetInputText(text + Math.E.ToString("0.##########", System.Globalization.CultureInfo.InvariantCulture));
-			else if (key == btInv || key == btSqare || key == btCbrt || key == btNaturalLog)
+			else if (key == btInv || key == btSquare || key == btCbrt || key == btNaturalLog)
 			{
 				if (!double.TryParse(Calculate(text), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double x))
 					return;
-				double y = key == btInv ? 1 / x : key == btSqare ? x * x : key == btCbrt ? Math.Sign(x) * Math.Pow(Math.Abs(x), 1.0 / 3) : Math.Log(x);
+				double y = key == btInv ? 1 / x : key == btSquare ? x * x : key == btCbrt ? Math.Sign(x) * Math.Pow(Math.Abs(x), 1.0 / 3) : Math.Log(x);
 				SetInputText(y.ToString("0.##########", System.Globalization.CultureInfo.InvariantCulture));
 			}
 			else
@@ -169,10 +169,10 @@ namespace App
 		}
 
 		/// <summary>Connects, registers the pushes the board handles and joins the station's group.</summary>
-		private async Task RefreshAsync()
+		private async Task ConnectAsync()
 		{
 			stationNo = Settings.Default.ServiceId;
-			hubClient = new SearchHubService(mainThreadContex, ShowMessage, Reconnect);
+			hubClient = new SearchHubService(mainThreadContext, ShowMessage, Reconnect);
 			hubClient.On("message", args => ShowMessage((string)args[0], (int)args[1]));
 			hubClient.On("orders", args => LoadOrders((string)args[0]));
 			hubClient.On("status", args => ordersPanel.Controls.OfType<SalesPanel>().FirstOrDefault(ticket => ticket.SalesId == (uint)args[0])?.SetStatus((OrderStatus)(byte)args[1]));

@@ -46,7 +46,7 @@ namespace App
         private Button btDiv;
         private Button btMod;
         private Button btInv;
-        private Button btSqare;
+        private Button btSquare;
         private Button btCbrt;
         private Button btNaturalLog;
         private Button btE;
@@ -76,8 +76,8 @@ namespace App
         private Button btSix;
         private Button btOne;
 
-        private System.Windows.Forms.TextBox upperTextBox;
-        private System.Windows.Forms.Label miniLabel;
+        private System.Windows.Forms.TextBox inputTextBox;
+        private System.Windows.Forms.Label promptLabel;
         public System.Windows.Forms.Button OkButton, CancelButton;
 
         private Action<string> _Ok;
@@ -89,11 +89,11 @@ namespace App
         public InputPad()
         {
             InitializeComponent();
-            foreach (object Control in this.Controls)
+            foreach (object control in this.Controls)
             {
-                if (Control is Button)
+                if (control is Button)
                 {
-                    var btn = Control as Button;
+                    var btn = control as Button;
                     btn.Click += KeyButton_Click;
                 }
             }
@@ -118,31 +118,31 @@ namespace App
 
         public string GetDisplayText()
         {
-            return miniLabel.Text;
+            return promptLabel.Text;
         }
         public void SetDisplayText(string value)
         {
-            miniLabel.Text = value;
+            promptLabel.Text = value;
         }
         public void AppendChar(char value)
         {
-            upperTextBox.AppendText(value.ToString());
+            inputTextBox.AppendText(value.ToString());
         }
         public string GetInputText()
         {
-            return upperTextBox.Text.Trim();
+            return inputTextBox.Text.Trim();
         }
         public void SetInputText(string value)
         {
-            upperTextBox.Text = value.Trim();
+            inputTextBox.Text = value.Trim();
         }
         public void SetCaseMode(bool upperCase)
         {
-            foreach (var Control in (this.Controls))
+            foreach (var control in this.Controls)
             {
-                if (Control is Button)
+                if (control is Button)
                 {
-                    var btn = Control as Button;
+                    var btn = control as Button;
                     string s = btn.Text;
                     if (s.Length == 1)
                     {
@@ -217,7 +217,7 @@ namespace App
 
     public sealed partial class OrderBoardForm : Form
     {
-        private readonly System.Threading.SynchronizationContext mainThreadContex;
+        private readonly System.Threading.SynchronizationContext mainThreadContext;
         private System.Threading.Timer clockTimer;
         private DateTime now;
         private int lastDay, lastHour, lastMinute;
@@ -245,12 +245,12 @@ namespace App
 
             InitializeComponent();
             labelPendingMeals.Text = Properties.Settings.Default.ServiceTitle;
-            mainThreadContex = SynchronizationContext.Current;
+            mainThreadContext = SynchronizationContext.Current;
             ordersPanel.Dock = DockStyle.Fill;
             now = DateTime.Now;
             RefreshClockAsync().ConfigureAwait(false);
             ordersPanel.BackColor = ColorTranslator.FromHtml(Properties.Settings.Default.BackColor);
-            RefreshAsync().ConfigureAwait(false);
+            ConnectAsync().ConfigureAwait(false);
             clockTimer = new System.Threading.Timer(ClockTick);
             clockTimer.Change(80, 40);
         }
@@ -267,7 +267,7 @@ namespace App
         {
             if (now.Minute == lastMinute)
                 return;
-            await mainThreadContex;
+            await mainThreadContext;
             int hour = now.Hour;
             if (hour != lastHour)
             {
@@ -298,18 +298,18 @@ namespace App
                     ticket.AddItem(order.Desc, order.Qty, order.Unit, order.PrepSec);
                     continue;
                 }
-                ticket = new SalesPanel(mainThreadContex, order.SalesId, order.QueueNo);
-                ticket.Loaded = UpdateTicketStatus;
+                ticket = new SalesPanel(mainThreadContext, order.SalesId, order.QueueNo);
+                ticket.Clicked = UpdateTicketStatus;
                 ticket.SetStatus((OrderStatus)(int)order.Status);
                 ticket.AddItem(order.Desc, order.Qty, order.Unit, order.PrepSec);
-                await mainThreadContex;
+                await mainThreadContext;
                 ordersPanel.Controls.Add(ticket);
             }
         }
 
         private async void Reconnect()
         {
-            await mainThreadContex;
+            await mainThreadContext;
             ordersPanel.Controls.Clear();
             await hubClient.Invoke(string.Format("LeaveGroup {0}", stationNo), (Action)null, (Action)null, 0);
             await hubClient.Invoke(string.Format("JoinGroup {0}", stationNo), (Action)null, (Action)null, 0);
@@ -319,7 +319,7 @@ namespace App
         {
             if (messagePending && text.Length == 0)
                 return;
-            await mainThreadContex;
+            await mainThreadContext;
             if (text.Length == 0)
             {
                 messageLabel.Visible = false;

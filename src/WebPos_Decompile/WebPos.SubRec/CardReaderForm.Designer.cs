@@ -170,7 +170,7 @@ namespace App {
 		private void OnPaid() {
 			StringBuilder receipt = new StringBuilder(Settings.Default.CompanyName).AppendLine();
 			foreach (PriceDisplay line in quantityEditor.Lines)
-				receipt.AppendLine(string.Join("  ", line.GetUnitText(), line.GetDiscountPercent(), line.Unit, DecimalFormatter.Format(line.ComputeTotal(), 2, true, false)));
+				receipt.AppendLine(string.Join("  ", line.GetName(), line.GetQuantity(), line.Unit, DecimalFormatter.Format(line.ComputeTotal(), 2, true, false)));
 			receipt.AppendLine(string.Join("  ", totalCaption.Text, totalLabel.Text, paidCaption.Text, paidLabel.Text, changeCaption.Text, changeLabel.Text));
 			PrintReceiptAsync(saleId.ToString(), receipt.ToString());
 			CloseSaleAsync();
@@ -180,7 +180,7 @@ namespace App {
 		private void OnSaleClosed() {
 			saleId = 0;
 			quantityEditor.Initialize(true);
-			quantityEditor.SetQuantityText(string.Empty);
+			quantityEditor.SetCountText(string.Empty);
 			ResetCardAsync(false);
 			ShowTotal(quantity);
 		}

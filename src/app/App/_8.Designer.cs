@@ -22,7 +22,7 @@ namespace App
 			BackColor = Color.White;
 			Controls.AddRange(new Control[] { numberLabel, statusLabel, flowPanel });
 			foreach (Control control in new Control[] { this, numberLabel, statusLabel, flowPanel })
-				control.Click += (sender, e) => Loaded?.Invoke(this);
+				control.Click += (sender, e) => Clicked?.Invoke(this);
 		}
 
 		public OrderStatus GetStatus() => status;
@@ -30,7 +30,7 @@ namespace App
 		public void AddItem(string desc, short qty, string unit, ushort prepSec)
 		{
 			StatusBanner banner = new StatusBanner(desc, qty, unit);
-			banner.Click += (sender, e) => Loaded?.Invoke(this);
+			banner.Click += (sender, e) => Clicked?.Invoke(this);
 			flowPanel.Controls.Add(banner);
 			itemCount++;
 		}
@@ -62,10 +62,10 @@ namespace App
 	{
 		private void InitializeComponent()
 		{
-			quantityTextBox = new TextBox { Bounds = new Rectangle(0, 0, 80, 24), ReadOnly = true };
+			countTextBox = new TextBox { Bounds = new Rectangle(0, 0, 80, 24), ReadOnly = true };
 			buttonsPanel = new FlowLayoutPanel { Bounds = new Rectangle(0, 28, 500, 222), FlowDirection = FlowDirection.TopDown, WrapContents = false };
 			Size = new Size(500, 250);
-			Controls.AddRange(new Control[] { quantityTextBox, buttonsPanel });
+			Controls.AddRange(new Control[] { countTextBox, buttonsPanel });
 		}
 
 		public IEnumerable<PriceDisplay> Lines => buttonsPanel.Controls.OfType<PriceDisplay>();
@@ -94,15 +94,15 @@ namespace App
 					line = new PriceDisplay(Context) { DetId = detId, ItemId = itemId, Controller = Controller };
 					buttonsPanel.Controls.Add(line);
 				}
-				line.SetUnitText(name);
+				line.SetName(name);
 				line.Unit = unit;
 				line.Disc = disc;
 				line.SetPrice(price);
-				line.SetDiscountPercent(qty);
+				line.SetQuantity(qty);
 			}
-			quantity = buttonsPanel.Controls.Count;
-			quantityValue = Lines.Sum(display => display.ComputeTotal());
-			SetQuantityText(quantity.ToString());
+			count = buttonsPanel.Controls.Count;
+			total = Lines.Sum(display => display.ComputeTotal());
+			SetCountText(count.ToString());
 		}
 	}
 
@@ -110,13 +110,13 @@ namespace App
 	{
 		private void InitializeComponent()
 		{
-			unitLabel = new Label { Bounds = new Rectangle(0, 0, 180, 24) };
-			discountLabel = new Label { Bounds = new Rectangle(180, 0, 40, 24), TextAlign = ContentAlignment.MiddleRight };
+			nameLabel = new Label { Bounds = new Rectangle(0, 0, 180, 24) };
+			quantityLabel = new Label { Bounds = new Rectangle(180, 0, 40, 24), TextAlign = ContentAlignment.MiddleRight };
 			priceLabel = new Label { Bounds = new Rectangle(220, 0, 180, 24) };
 			totalLabel = new Label { Bounds = new Rectangle(400, 0, 80, 24), TextAlign = ContentAlignment.MiddleRight };
 			Size = new Size(480, 24);
-			Controls.AddRange(new Control[] { unitLabel, discountLabel, priceLabel, totalLabel });
-			foreach (Control control in new Control[] { this, unitLabel, discountLabel, priceLabel, totalLabel })
+			Controls.AddRange(new Control[] { nameLabel, quantityLabel, priceLabel, totalLabel });
+			foreach (Control control in new Control[] { this, nameLabel, quantityLabel, priceLabel, totalLabel })
 				control.Click += (sender, e) => Controller?.RemoveLineAsync(DetId);
 		}
 	}

@@ -10,7 +10,7 @@ namespace App
 	{
 		private SynchronizationContext context;
 
-		public Action<SalesPanel> Loaded;
+		public Action<SalesPanel> Clicked;
 
 		private OrderStatus status;
 
@@ -28,12 +28,12 @@ namespace App
 
 		private uint salesId;
 
-		public SalesPanel(SynchronizationContext m, uint @as, byte by)
+		public SalesPanel(SynchronizationContext context, uint salesId, byte queueNo)
 		{
 			this.InitializeComponent();
-			this.SalesId = @as;
-			this.numberLabel.Text = DecimalFormatter.Format(by, WebPosResource.GetInt(4544), WebPosResource.GetInt(4548) != 0, WebPosResource.GetInt(4552) != 0);
-			this.context = m;
+			this.SalesId = salesId;
+			this.numberLabel.Text = DecimalFormatter.Format(queueNo, WebPosResource.GetInt(4544), WebPosResource.GetInt(4548) != 0, WebPosResource.GetInt(4552) != 0);
+			this.context = context;
 		}
 
 		public uint SalesId
@@ -90,10 +90,10 @@ namespace App
 
 		private SearchBoxControl controller;
 
-		public ListItemPanel(SynchronizationContext m)
+		public ListItemPanel(SynchronizationContext context)
 		{
 			this.InitializeComponent();
-			this.Context = m;
+			this.Context = context;
 			this.Selected = WebPosResource.GetInt(4732) != 0;
 		}
 
@@ -150,9 +150,9 @@ namespace App
 			return this.titleLabel.Text;
 		}
 
-		public void SetTitle(string m)
+		public void SetTitle(string value)
 		{
-			this.SetText(this.titleLabel, m);
+			this.SetText(this.titleLabel, value);
 		}
 
 		public string GetSubtitle()
@@ -160,9 +160,9 @@ namespace App
 			return this.subtitleLabel.Text;
 		}
 
-		public void SetSubtitle(string m)
+		public void SetSubtitle(string value)
 		{
-			this.SetText(this.subtitleLabel, m);
+			this.SetText(this.subtitleLabel, value);
 		}
 
 		public string[] Extra
@@ -215,15 +215,15 @@ namespace App
 	}
 	public sealed partial class QuantityEditor : UserControl
 	{
-		private int quantity;
+		private int count;
 
-		private decimal quantityValue;
+		private decimal total;
 
 		private bool updating;
 
 		private IContainer components;
 
-		private TextBox quantityTextBox;
+		private TextBox countTextBox;
 
 		private Label captionLabel;
 
@@ -241,11 +241,11 @@ namespace App
 
 		private CardReaderForm controller;
 
-		public QuantityEditor(SynchronizationContext m)
+		public QuantityEditor(SynchronizationContext context)
 		{
 			this.updating = (WebPosResource.GetInt(5156) != 0);
 			this.InitializeComponent();
-			this.Context = m;
+			this.Context = context;
 			this.Enabled = WebPosResource.GetInt(5160) != 0;
 			this.Initialize(WebPosResource.GetInt(5164) != 0);
 		}
@@ -274,24 +274,24 @@ namespace App
 			}
 		}
 
-		public string GetQuantityText()
+		public string GetCountText()
 		{
-			return this.quantityTextBox.Text;
+			return this.countTextBox.Text;
 		}
 
-		public void SetQuantityText(string m)
+		public void SetCountText(string value)
 		{
-			this.quantityTextBox.Text = string.IsNullOrEmpty(m) ? "" : m.Trim(Convert.ToChar(WebPosResource.GetInt(4736)));
+			this.countTextBox.Text = string.IsNullOrEmpty(value) ? "" : value.Trim(Convert.ToChar(WebPosResource.GetInt(4736)));
 		}
 
 		public int GetCount()
 		{
-			return this.quantity;
+			return this.count;
 		}
 
 		public decimal GetTotal()
 		{
-			return this.quantityValue;
+			return this.total;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -306,7 +306,7 @@ namespace App
 		internal async void Initialize(bool refreshLayout)
 		{
 			await this.Context;
-			this.quantityValue = this.quantity = WebPosResource.GetInt(11848);
+			this.total = this.count = WebPosResource.GetInt(11848);
 			this.buttonsPanel.Controls.Clear();
 			this.buttonsPanel.AutoScroll = WebPosResource.GetInt(11852) != 0;
 			this.updating = (WebPosResource.GetInt(11856) != 0);
@@ -318,10 +318,10 @@ namespace App
 	}
 	public sealed partial class PriceDisplay : UserControl
 	{
-		public PriceDisplay(SynchronizationContext m)
+		public PriceDisplay(SynchronizationContext context)
 		{
 			this.InitializeComponent();
-			this.Context = m;
+			this.Context = context;
 		}
 
 		public SynchronizationContext Context
@@ -360,14 +360,14 @@ namespace App
 			}
 		}
 
-		public string GetUnitText()
+		public string GetName()
 		{
-			return this.unitLabel.Text;
+			return this.nameLabel.Text;
 		}
 
-		public void SetUnitText(string m)
+		public void SetName(string value)
 		{
-			this.unitLabel.Text = m;
+			this.nameLabel.Text = value;
 		}
 
 		public string Unit
@@ -399,27 +399,27 @@ namespace App
 			return this.price;
 		}
 
-		public void SetPrice(decimal m)
+		public void SetPrice(decimal value)
 		{
-			this.price = m;
-			this.priceLabel.Text = DecimalFormatter.Format(m, WebPosResource.GetInt(5168), WebPosResource.GetInt(5172) != 0, WebPosResource.GetInt(5176) != 0) + WebPosKeyResource.GetString(3132) + this.Unit + ((this.Disc != 0) ? (WebPosKeyResource.GetString(3135) + this.Disc + WebPosKeyResource.GetString(3148)) : string.Empty);
+			this.price = value;
+			this.priceLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(5168), WebPosResource.GetInt(5172) != 0, WebPosResource.GetInt(5176) != 0) + WebPosKeyResource.GetString(3132) + this.Unit + ((this.Disc != 0) ? (WebPosKeyResource.GetString(3135) + this.Disc + WebPosKeyResource.GetString(3148)) : string.Empty);
 		}
 
-		public short GetDiscountPercent()
+		public short GetQuantity()
 		{
-			return this.discountPercent;
+			return this.quantity;
 		}
 
-		public void SetDiscountPercent(short m)
+		public void SetQuantity(short value)
 		{
-			this.discountPercent = m;
-			this.discountLabel.Text = DecimalFormatter.Format(m, WebPosResource.GetInt(5180), WebPosResource.GetInt(5184) != 0, WebPosResource.GetInt(5188) != 0);
+			this.quantity = value;
+			this.quantityLabel.Text = DecimalFormatter.Format(value, WebPosResource.GetInt(5180), WebPosResource.GetInt(5184) != 0, WebPosResource.GetInt(5188) != 0);
 			this.totalLabel.Text = DecimalFormatter.Format(this.ComputeTotal(), WebPosResource.GetInt(5192), WebPosResource.GetInt(5196) != 0, WebPosResource.GetInt(5200) != 0);
 		}
 
 		public decimal ComputeTotal()
 		{
-			return this.discountPercent * this.price * (WebPosResource.GetInt(5204) - (decimal)this.Disc / WebPosResource.GetInt(5208));
+			return this.quantity * this.price * (WebPosResource.GetInt(5204) - (decimal)this.Disc / WebPosResource.GetInt(5208));
 		}
 
 		protected override void Dispose(bool disposing)
@@ -445,13 +445,13 @@ namespace App
 
 		private decimal price;
 
-		private short discountPercent;
+		private short quantity;
 
 		private IContainer components;
 
-		private Label discountLabel;
+		private Label quantityLabel;
 
-		private Label unitLabel;
+		private Label nameLabel;
 
 		private Label totalLabel;
 
