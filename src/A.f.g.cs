@@ -133,7 +133,7 @@ namespace App
       {
         holderCaption.SetPictureName(string.Empty);
         if (currentCard.Filename.Length == 0) return;
-        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
+        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.PhotoFolder, Palette.CardTypeFolders[(int)currentCard.CardType], currentCard.Photo);
         if (lookupResult.Length != 0) holderCaption.SetPictureName(photoPath);
       }
       holderCaption.Visible = WebPosResource.GetInt(11072) != 0;

@@ -70,7 +70,6 @@ namespace App
 			string text = value.ToString((group ? "#,0." : "0.") + new string('0', decimals));
 			return trim && decimals > 0 ? text.TrimEnd('0').TrimEnd(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0]) : text;
 		}
-		internal static string Format(string text, bool upperCase) => upperCase ? text.ToUpper() : text;
 	}
 
 	/***********************************************************************/
@@ -93,7 +92,7 @@ namespace App
 	}
 
 	/***********************************************************************/
-	internal static class Doings
+	internal static class PosMode
 	{
 		// Receipts are printed by the server (PrintReceipt), never here.
 		internal static bool IsPrintMode() => false;
@@ -118,7 +117,7 @@ namespace App
 	}
 
 	/***********************************************************************/
-	internal static class Todo
+	internal static class SearchBoxKeys
 	{
 		/// <summary>Keys typed while the search box has focus edit its search text.</summary>
 		internal static bool ProcessKeyPreview(SearchBoxControl box, ref Message m)
@@ -138,9 +137,9 @@ namespace App
 	/***********************************************************************/
 	internal static class Palette
 	{
-		internal static readonly Color[] PaletteColors = { Color.Gray, Color.Orange, Color.Goldenrod, Color.LimeGreen, Color.SteelBlue };
-		internal static readonly string LabelPrefix = "photos/";
-		internal static readonly string[] Group3Labels = { "students", "staff", "guests" };
+		internal static readonly Color[] StatusColors = { Color.Gray, Color.Orange, Color.Goldenrod, Color.LimeGreen, Color.SteelBlue };
+		internal static readonly string PhotoFolder = "photos/";
+		internal static readonly string[] CardTypeFolders = { "students", "staff", "guests" };
 	}
 
 	/***********************************************************************/

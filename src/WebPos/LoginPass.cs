@@ -12,7 +12,7 @@ namespace App
 		/*******************************************************************/
 		private SynchronizationContext Ctx = null;
 		private System.ComponentModel.IContainer components;
-		private TextBox LargeLabelEx;
+		private TextBox TitleBox;
 		private FlowLayoutPanel Panel;
 
 		/*******************************************************************/
@@ -20,8 +20,8 @@ namespace App
 		{
 			InitializeComponent();
 
-			Utils.AddBeep(this, !Doings.IsPrintMode());
-			Utils.SetDigitalFont(this, !Doings.IsTouchMode());
+			Utils.AddBeep(this, !PosMode.IsPrintMode());
+			Utils.SetDigitalFont(this, !PosMode.IsTouchMode());
 		}
 
 		/*******************************************************************/
@@ -33,13 +33,13 @@ namespace App
 		/*******************************************************************/
 		public string GetText()
 		{
-			return LargeLabelEx.Text;
+			return TitleBox.Text;
 		}
 
 		/*******************************************************************/
 		public void SetText(string s)
 		{
-			LargeLabelEx.Text = !string.IsNullOrEmpty(s) ? s.Trim(Convert.ToChar(WebPosResource.GetInt(7556))) : "";
+			TitleBox.Text = !string.IsNullOrEmpty(s) ? s.Trim(Convert.ToChar(WebPosResource.GetInt(7556))) : "";
 		}
 
 		/*******************************************************************/
@@ -57,13 +57,13 @@ namespace App
 		}
 
 		/*******************************************************************/
-		internal async void LoadItems(List<CardReaderForm.ItemRec> arr, Color color)
+		internal async void LoadItems(List<CardReaderForm.ItemRec> records, Color color)
 		{
 			await Ctx;
 
 			ClearItems();
 
-			foreach (CardReaderForm.ItemRec rec in arr)
+			foreach (CardReaderForm.ItemRec rec in records)
 			{
 				bool found = false;
 

@@ -13,14 +13,14 @@ namespace App
 		private static Dictionary<string, int> ButtonKeys;
 
 		/*******************************************************************/
-		private string Qcode;
-		private string Colkey;
-		private int Total;
+		private string QueryName;
+		private string SearchColumn;
+		private int ResultWidth;
 		private System.ComponentModel.IContainer components;
 		public Button SearchButton;
 		public Button ClearButton;
 		private FlowLayoutPanel ResultPanel;
-		private TextBox LargeLabelEx;
+		private TextBox SearchTextBox;
 		public Button OkButton;
 		public Button CancelButton;
 		public Button HelpButton;
@@ -30,19 +30,19 @@ namespace App
 		private Action<ListItemPanel> DlgOk;
 		private Action<ListItemPanel> DlgCancel;
 		private Form DlgPopup;
-		private bool Flags1;
-		private bool Flags2;
+		private bool ClearFirstFlag;
+		private bool AutoSearchFlag;
 		private FlowLayoutPanel PanelRef;
 		private DialogForm AlphaNumeric;
 
 		/*******************************************************************/
 		public SearchBoxControl() : base()
 		{
-			Colkey = WebPosKeyResource.GetString(4883);
+			SearchColumn = WebPosKeyResource.GetString(4883);
 			InitializeComponent();
 
-			Utils.SetDigitalFont(this, Doings.IsTouchMode());
-			Total = ResultPanel.Width;
+			Utils.SetDigitalFont(this, PosMode.IsTouchMode());
+			ResultWidth = ResultPanel.Width;
 
 			foreach (object control in Controls)
 			{
@@ -62,17 +62,17 @@ namespace App
 		/*******************************************************************/
 		public string GetQuery()
 		{
-			return Qcode;
+			return QueryName;
 		}
 
 		/*******************************************************************/
 		public void SetQuery(string value)
 		{
-			string save = Qcode;
-			Qcode = ResponseTextReader.EscapeAndValid(value);
-			if (Qcode != save)
+			string save = QueryName;
+			QueryName = ResponseTextReader.EscapeAndValid(value);
+			if (QueryName != save)
 			{
-				LargeLabelEx.Text = string.Empty;
+				SearchTextBox.Text = string.Empty;
 				ClearResults();
 			}
 		}
@@ -101,27 +101,27 @@ namespace App
 		/*******************************************************************/
 		public bool ClearFirst
 		{
-			get { return Flags1; }
-			set { Flags1 = value; }
+			get { return ClearFirstFlag; }
+			set { ClearFirstFlag = value; }
 		}
 
 		/*******************************************************************/
 		public bool AutoSearch
 		{
-			get { return Flags2; }
-			set { Flags2 = value; }
+			get { return AutoSearchFlag; }
+			set { AutoSearchFlag = value; }
 		}
 
 		/*******************************************************************/
 		public string GetSearchText()
 		{
-			return LargeLabelEx.Text;
+			return SearchTextBox.Text;
 		}
 
 		/*******************************************************************/
 		public void SetSearchText(string s)
 		{
-			LargeLabelEx.Text = s;
+			SearchTextBox.Text = s;
 		}
 
 		/*******************************************************************/
@@ -148,7 +148,7 @@ namespace App
 		/*******************************************************************/
 		protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
 		{
-			return Todo.ProcessKeyPreview(this, ref m) || base.ProcessKeyPreview(ref m);
+			return SearchBoxKeys.ProcessKeyPreview(this, ref m) || base.ProcessKeyPreview(ref m);
 		}
 
 		/*******************************************************************/
@@ -192,18 +192,18 @@ namespace App
 			switch (index)
 			{
 			case 0:
-				Colkey = WebPosKeyResource.GetString(7590);
+				SearchColumn = WebPosKeyResource.GetString(7590);
 				await SearchAsync();
 				FocusInput();
 				break;
 			case 1:
-				Colkey = WebPosKeyResource.GetString(4883);
+				SearchColumn = WebPosKeyResource.GetString(4883);
 				await SearchAsync();
 				FocusInput();
 				break;
 			case 2:
 				InputPad pad = (InputPad)PopupAlphaNumeric.FindContentControl();
-				pad.SetDisplayText(string.Format(WebPosKeyResource.GetString(7599), DecimalFormatter.Format(Colkey, WebPosResource.GetInt(13944) != 0)));
+				pad.SetDisplayText(string.Format(WebPosKeyResource.GetString(7599), WebPosResource.GetInt(13944) != 0 ? SearchColumn.ToUpper() : SearchColumn));
 				pad.SetInputText(string.Empty);
 				pad.SetCaseMode(WebPosResource.GetInt(13948) != 0);
 				pad.AppendChar((char)WebPosResource.GetInt(13952));
@@ -212,12 +212,12 @@ namespace App
 				FocusInput();
 				break;
 			case 3:
-				LargeLabelEx.Text = string.Empty;
+				SearchTextBox.Text = string.Empty;
 				FocusInput();
 				break;
 			case 4:
-				if (LargeLabelEx.Text.Length > 0)
-					LargeLabelEx.Text = LargeLabelEx.Text.Substring(0, LargeLabelEx.Text.Length - 1);
+				if (SearchTextBox.Text.Length > 0)
+					SearchTextBox.Text = SearchTextBox.Text.Substring(0, SearchTextBox.Text.Length - 1);
 				FocusInput();
 				break;
 			case 5:
@@ -253,11 +253,11 @@ namespace App
 		/*******************************************************************/
 		private async Task SearchAsync()
 		{
-			string input = LargeLabelEx.Text.Trim();
+			string input = SearchTextBox.Text.Trim();
 			if (!string.IsNullOrEmpty(input))
 			{
 				bool numeric = char.IsDigit(input[0]);
-				await Hub.Invoke(string.Format(WebPosKeyResource.GetString(7614), GetQuery(), numeric ? WebPosKeyResource.GetString(7651) : Colkey, ResponseTextReader.EscapeAndValid(input)), null, null, WebPosResource.GetInt(14020));
+				await Hub.Invoke(string.Format(WebPosKeyResource.GetString(7614), GetQuery(), numeric ? WebPosKeyResource.GetString(7651) : SearchColumn, ResponseTextReader.EscapeAndValid(input)), null, null, WebPosResource.GetInt(14020));
 			}
 		}
 
@@ -276,7 +276,7 @@ namespace App
 				item.SetSubtitle(rec.Code);
 				item.SetTitle(rec.Name);
 				item.Extra = rec.Extra;
-				item.Width = Total;
+				item.Width = ResultWidth;
 				item.TabIndex = ++index;
 				item.Controller = this;
 				ResultPanel.Controls.Add(item);

@@ -13,9 +13,9 @@ namespace App
 		public Button NoButton;
 		private Label InfoLabel;
 		private Panel ButtonPanel;
-		private Action Deyes;
-		private Action Deno;
-		private Form KeypadForm;
+		private Action YesAction;
+		private Action NoAction;
+		private Form PopupForm;
 
 		/*******************************************************************/
 		public ConfirmPopup() : base()
@@ -33,22 +33,22 @@ namespace App
 		/*******************************************************************/
 		public Action Yes
 		{
-			get { return Deyes; }
-			set { Deyes = value; }
+			get { return YesAction; }
+			set { YesAction = value; }
 		}
 
 		/*******************************************************************/
 		public Action No
 		{
-			get { return Deno; }
-			set { Deno = value; }
+			get { return NoAction; }
+			set { NoAction = value; }
 		}
 
 		/*******************************************************************/
 		public Form Popup
 		{
-			get { return KeypadForm; }
-			set { KeypadForm = value; }
+			get { return PopupForm; }
+			set { PopupForm = value; }
 		}
 
 		/*******************************************************************/

@@ -18,9 +18,9 @@ namespace App
 				Controls.Add(key);
 				return key;
 			}
-			LargeLabelEx = new TextBox { Bounds = new Rectangle(5, 5, 330, 28), ReadOnly = true, Font = new Font(FontFamily.GenericSansSerif, 12) };
+			SearchTextBox = new TextBox { Bounds = new Rectangle(5, 5, 330, 28), ReadOnly = true, Font = new Font(FontFamily.GenericSansSerif, 12) };
 			ResultPanel = new FlowLayoutPanel { Bounds = new Rectangle(5, 120, 330, 330), FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
-			Controls.AddRange(new Control[] { LargeLabelEx, ResultPanel });
+			Controls.AddRange(new Control[] { SearchTextBox, ResultPanel });
 			SettingsButton = Key(2890, 5, 38);
 			SearchButton = Key(4819, 88, 38);
 			HelpButton = Key(4845, 171, 38);
@@ -42,11 +42,11 @@ namespace App
 
 		internal void ApplyInput(string text)
 		{
-			LargeLabelEx.Text = text;
+			SearchTextBox.Text = text;
 			ValidateInput();
 		}
 
-		private void FocusInput() => LargeLabelEx.Focus();
+		private void FocusInput() => SearchTextBox.Focus();
 
 		private void ClearResults() => ResultPanel.Controls.Clear();
 	}
@@ -76,9 +76,9 @@ namespace App
 	{
 		private void InitializeComponent()
 		{
-			LargeLabelEx = new TextBox { Dock = DockStyle.Top, ReadOnly = true };
+			TitleBox = new TextBox { Dock = DockStyle.Top, ReadOnly = true };
 			Panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.White };
-			Controls.AddRange(new Control[] { Panel, LargeLabelEx });
+			Controls.AddRange(new Control[] { Panel, TitleBox });
 		}
 
 		private void ClearItems() => Panel.Controls.Clear();

@@ -218,7 +218,7 @@ namespace App {
 					return;
 				}
 				try {
-					string result = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(path), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.LabelPrefix, Palette.Group3Labels[(int)currentCard.CardType], currentCard.Photo);
+					string result = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(path), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.PhotoFolder, Palette.CardTypeFolders[(int)currentCard.CardType], currentCard.Photo);
 					if (result.Length != 0) {
 						holderCaption.SetPictureName(path);
 					}

@@ -62,7 +62,7 @@ namespace App
 			await this.context;
 			this.status = newStatus;
 			this.statusLabel.Text = newStatus.ToString();
-			this.statusLabel.BackColor = Palette.PaletteColors[(int)newStatus];
+			this.statusLabel.BackColor = Palette.StatusColors[(int)newStatus];
 			this.statusLabel.Visible = WebPosResource.GetInt(11748) != 0;
 			if ((int)newStatus == WebPosResource.GetInt(11752) && this.itemCount > WebPosResource.GetInt(11756))
 			{
