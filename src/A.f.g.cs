@@ -60,16 +60,16 @@ namespace App
       InitializeComponent();
       sync = SynchronizationContext.Current;
       Text = string.Concat(WebPosKeyResource.GetString(2680), AppConfig.Version);
-      now = DateTime.Now; var watch = RefreshClock().ConfigureAwait(WebPosResource.GetInt(4324) != 0);
+      now = DateTime.Now; RefreshClock().ConfigureAwait(WebPosResource.GetInt(4324) != 0);
       posNo = Settings.Default.ServiceId;
       Task.Run(MonitorReader);
       posCode = Settings.Default.StationCode;
       if (posCode.Length == 0) { ShowMessage(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(4328)); return; }
       reader = new CardReader();
-      desfire = new DesfireCard(((ICardDevice)reader).Port);
+      desfire = new DesfireCard(reader.Port);
       SetupHub();
       HubConnect();
-      var register = RegisterPushes().ConfigureAwait(WebPosResource.GetInt(4332) != 0);
+      RegisterPushes().ConfigureAwait(WebPosResource.GetInt(4332) != 0);
       StartReader();
       clockTimer = new System.Threading.Timer(ClockTick);
       clockTimer.Change(WebPosResource.GetInt(4336), WebPosResource.GetInt(4340));
@@ -121,7 +121,7 @@ namespace App
     {
       if (currentCard == null) return;
       await sync;
-      pendingAmount = new decimal(WebPosResource.GetInt(11040));
+      pendingAmount = WebPosResource.GetInt(11040);
       balanceLabel.Text = WebPosKeyResource.GetString(4344);
       await hubService.Invoke(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(11044));
       holderCaption.SetText(currentCard.Name);
@@ -133,7 +133,7 @@ namespace App
       {
         holderCaption.SetPictureName(string.Empty);
         if (currentCard.Filename.Length == 0) return;
-        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.PhotoFolder, Palette.CardTypeFolders[(int)currentCard.CardType], currentCard.Photo);
+        var lookupResult = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(photoPath), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.PhotoFolder, Palette.CardTypeFolders[currentCard.CardType], currentCard.Photo);
         if (lookupResult.Length != 0) holderCaption.SetPictureName(photoPath);
       }
       holderCaption.Visible = WebPosResource.GetInt(11072) != 0;

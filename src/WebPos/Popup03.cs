@@ -26,7 +26,7 @@ namespace App
 			{
 				Button button = control as Button;
 				if (button != null)
-					button.Click += new EventHandler(ButtonClick);
+					button.Click += ButtonClick;
 			}
 		}
 

@@ -172,8 +172,8 @@ namespace App
     {
         static AssemblyResolver()
         {
-            AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(OnAssemblyResolve);
-            AppDomain.CurrentDomain.ResourceResolve += new ResolveEventHandler(OnResourceResolve);
+            AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
+            AppDomain.CurrentDomain.ResourceResolve += OnResourceResolve;
             Assembly = System.Reflection.Assembly.Load(System.Reflection.Assembly.GetExecutingAssembly().GetName());
         }
         /// <summary>
@@ -275,7 +275,7 @@ namespace App
                 int displayHour = hour <= 12 ? (hour == 0 ? 12 : hour) : hour - 12;
                 hourTextBox.Text = displayHour.ToString();
                 if (hubClient != null)
-                    await hubClient.Invoke("HourChanged", (Action)null, (Action)null, 0);
+                    await hubClient.Invoke("HourChanged", null, null, 0);
             }
             lastMinute = now.Minute;
             minuteTextBox.Text = lastMinute.ToString().PadLeft(2, '0') + (hour < 12 ? " AM" : " PM");
@@ -300,7 +300,7 @@ namespace App
                 }
                 ticket = new SalesPanel(mainThreadContext, order.SalesId, order.QueueNo);
                 ticket.Clicked = UpdateTicketStatus;
-                ticket.SetStatus((OrderStatus)(int)order.Status);
+                ticket.SetStatus((OrderStatus)order.Status);
                 ticket.AddItem(order.Desc, order.Qty, order.Unit, order.PrepSec);
                 await mainThreadContext;
                 ordersPanel.Controls.Add(ticket);
@@ -311,8 +311,8 @@ namespace App
         {
             await mainThreadContext;
             ordersPanel.Controls.Clear();
-            await hubClient.Invoke(string.Format("LeaveGroup {0}", stationNo), (Action)null, (Action)null, 0);
-            await hubClient.Invoke(string.Format("JoinGroup {0}", stationNo), (Action)null, (Action)null, 0);
+            await hubClient.Invoke(string.Format("LeaveGroup {0}", stationNo), null, null, 0);
+            await hubClient.Invoke(string.Format("JoinGroup {0}", stationNo), null, null, 0);
         }
 
         private async void ShowMessage(string text, int timeout)
@@ -341,7 +341,7 @@ namespace App
         {
             OrderStatus status = ticket.GetStatus();
             int nextStatus = (int)status + 1;
-            await hubClient.Invoke(string.Format("UpdateStatus {0} {1} {2}", ticket.SalesId, (byte)nextStatus, stationNo), (Action)null, (Action)null, 0);
+            await hubClient.Invoke(string.Format("UpdateStatus {0} {1} {2}", ticket.SalesId, (byte)nextStatus, stationNo), null, null, 0);
         }
     }
 }

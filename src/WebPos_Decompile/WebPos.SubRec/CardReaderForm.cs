@@ -92,14 +92,14 @@ namespace App {
 			pollInterval = Settings.Default.PollInterval;
 			toServiceId = Settings.Default.ToServiceId;
 			BackColor = ColorTranslator.FromHtml(Settings.Default.BackColor);
-			Task.Run(new Action(MonitorReader));
+			Task.Run(MonitorReader);
 			stationCode = Settings.Default.StationCode;
 			if (stationCode.Length == 0) {
 				ShowMessage(WebPosKeyResource.GetString(2703), WebPosResource.GetInt(7528));
 				return;
 			}
 			reader = new CardReader();
-			desfire = new DesfireCard(((ICardDevice)reader).Port);
+			desfire = new DesfireCard(reader.Port);
 			SetupHub();
 			ConnectAsync();
 			ReadCardAsync().ConfigureAwait(WebPosResource.GetInt(7532) != 0);
@@ -177,7 +177,7 @@ namespace App {
 				return;
 			}
 			if (currentCard != null) {
-				decimal lineValue = count * price * (WebPosResource.GetInt(12256) - discount) / new decimal(WebPosResource.GetInt(12260));
+				decimal lineValue = count * price * (WebPosResource.GetInt(12256) - discount) / WebPosResource.GetInt(12260);
 				if (!(balance >= quantityEditor.GetTotal() + lineValue)) {
 					ShowMessage(WebPosKeyResource.GetString(7140), WebPosResource.GetInt(12280));
 					return;
@@ -205,7 +205,7 @@ namespace App {
 				return;
 			}
 			await syncContext;
-			balance = new decimal(WebPosResource.GetInt(12344));
+			balance = WebPosResource.GetInt(12344);
 			balanceLabel.Text = WebPosKeyResource.GetString(4344);
 			await hub.Invoke(string.Format(WebPosKeyResource.GetString(6664), currentCard.Id), null, null, WebPosResource.GetInt(12348));
 			holderCaption.SetText(currentCard.Name);
@@ -218,7 +218,7 @@ namespace App {
 					return;
 				}
 				try {
-					string result = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(path), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.PhotoFolder, Palette.CardTypeFolders[(int)currentCard.CardType], currentCard.Photo);
+					string result = await ImageDownloader.DownloadAsync(Settings.Default.URL, Settings.Default.StationCode, Path.GetFileName(path), Settings.Default.AppDir, WebPosKeyResource.GetString(6681), Palette.PhotoFolder, Palette.CardTypeFolders[currentCard.CardType], currentCard.Photo);
 					if (result.Length != 0) {
 						holderCaption.SetPictureName(path);
 					}
@@ -285,7 +285,7 @@ namespace App {
 		}
 
 		private async void CloseSaleAsync() {
-			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7411), saleId), new Action(OnSaleClosed), null, WebPosResource.GetInt(13176));
+			await hub.Invoke(string.Format(WebPosKeyResource.GetString(7411), saleId), OnSaleClosed, null, WebPosResource.GetInt(13176));
 		}
 
 		private async void StartSearchAsync() {
@@ -308,7 +308,7 @@ namespace App {
 
 		private async void SendCardPaymentAsync(decimal due, decimal value, decimal queueNo) {
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13340) : WebPosResource.GetInt(13336)), currentCard == null ? (uint)WebPosResource.GetInt(13348) : currentCard.Id, due, value, terminalNo, toServiceId, queueNo);
-			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13372));
+			await hub.Invoke(request, OnPaid, null, WebPosResource.GetInt(13372));
 		}
 
 		private async void PayByCardAsync(decimal due, decimal value) {
@@ -319,9 +319,9 @@ namespace App {
 				AmountPad pad = new AmountPad();
 				pad.SetAmountText(WebPosKeyResource.GetString(7573));
 				pad.SetDecimalPlaces((byte)WebPosResource.GetInt(13504));
-				pad.MaxAmount = new decimal(WebPosResource.GetInt(13508));
-				pad.MinAmount = new decimal(WebPosResource.GetInt(13512));
-				pad.SetAmount(new decimal(WebPosResource.GetInt(13516)));
+				pad.MaxAmount = WebPosResource.GetInt(13508);
+				pad.MinAmount = WebPosResource.GetInt(13512);
+				pad.SetAmount(WebPosResource.GetInt(13516));
 				pad.Dialog = dialog;
 				pad.AllowDecimal = WebPosResource.GetInt(13520) != 0;
 				pad.AmountEntered += queueNo => SendCardPaymentAsync(due, value, queueNo);
@@ -331,12 +331,12 @@ namespace App {
 				return;
 			}
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)(currentCard == null ? WebPosResource.GetInt(13448) : WebPosResource.GetInt(13444)), currentCard == null ? (uint)WebPosResource.GetInt(13456) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13476), WebPosResource.GetInt(13484));
-			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13488));
+			await hub.Invoke(request, OnPaid, null, WebPosResource.GetInt(13488));
 		}
 
 		private async void SendCashPaymentAsync(decimal due, decimal value, decimal queueNo) {
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13588), currentCard == null ? (uint)WebPosResource.GetInt(13596) : currentCard.Id, due, value, terminalNo, toServiceId, queueNo);
-			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13620));
+			await hub.Invoke(request, OnPaid, null, WebPosResource.GetInt(13620));
 		}
 
 		private async void PayCashAsync(decimal due, decimal value) {
@@ -347,9 +347,9 @@ namespace App {
 				AmountPad pad = new AmountPad();
 				pad.SetAmountText(WebPosKeyResource.GetString(7573));
 				pad.SetDecimalPlaces((byte)WebPosResource.GetInt(13748));
-				pad.MaxAmount = new decimal(WebPosResource.GetInt(13752));
-				pad.MinAmount = new decimal(WebPosResource.GetInt(13756));
-				pad.SetAmount(new decimal(WebPosResource.GetInt(13760)));
+				pad.MaxAmount = WebPosResource.GetInt(13752);
+				pad.MinAmount = WebPosResource.GetInt(13756);
+				pad.SetAmount(WebPosResource.GetInt(13760));
 				pad.Dialog = dialog;
 				pad.AllowDecimal = WebPosResource.GetInt(13764) != 0;
 				pad.AmountEntered += queueNo => SendCashPaymentAsync(due, value, queueNo);
@@ -359,7 +359,7 @@ namespace App {
 				return;
 			}
 			string request = string.Format(WebPosKeyResource.GetString(7488), posType, saleId, (byte)WebPosResource.GetInt(13692), currentCard == null ? (uint)WebPosResource.GetInt(13700) : currentCard.Id, due, value, terminalNo, WebPosResource.GetInt(13720), WebPosResource.GetInt(13728));
-			await hub.Invoke(request, new Action(OnPaid), null, WebPosResource.GetInt(13732));
+			await hub.Invoke(request, OnPaid, null, WebPosResource.GetInt(13732));
 		}
 
 		private async void HandleKeyAsync(KeyEventArgs e) {
