@@ -92,11 +92,11 @@ namespace WebPos.Tests
 			Until(() => Text(holder) == "Ana Lopez" && balance.Text == "50.00" && File.Exists(Get<PictureBox>(holder, "picture").ImageLocation));
 			ItemListControl favourites = Get<ItemListControl>(cashier, "favouriteList");
 			Until(() => Tags(favourites).Count == 4);
-			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
+			Tags(favourites).Single(tag => tag.GetNameText() == "Pasta").PerformClick();
 			Until(() => sale.GetCount() == 1);
-			Tags(favourites).Single(tag => tag.GetValueText() == "Pasta").PerformClick();
+			Tags(favourites).Single(tag => tag.GetNameText() == "Pasta").PerformClick();
 			Until(() => sale.GetTotal() == 9.00m);
-			Tags(favourites).Single(tag => tag.GetValueText() == "Coffee").PerformClick();
+			Tags(favourites).Single(tag => tag.GetNameText() == "Coffee").PerformClick();
 			Until(() => sale.GetCount() == 2 && Get<Label>(cashier, "totalLabel").Text == "10.60");
 			Call(sale.Lines.Single(line => line.GetName() == "Coffee").Controls[0], "OnClick", EventArgs.Empty);
 			Until(() => sale.GetCount() == 1 && sale.GetTotal() == 9.00m);
@@ -117,7 +117,7 @@ namespace WebPos.Tests
 			cashier.Show();
 			QuantityEditor sale = Get<QuantityEditor>(cashier, "quantityEditor");
 			Until(() => orders.Controls.Count == 2 && Tags(Get<ItemListControl>(cashier, "favouriteList")).Count == 4);
-			Tags(Get<ItemListControl>(cashier, "favouriteList")).Single(tag => tag.GetValueText() == "Water").PerformClick();
+			Tags(Get<ItemListControl>(cashier, "favouriteList")).Single(tag => tag.GetNameText() == "Water").PerformClick();
 			Until(() => sale.GetCount() == 1);
 			InDialog<InputPad>(pad => Press(pad, "1", "2", ".", "5", "+", "7", ".", "5", "OK"));
 			InDialog<AmountPad>(pad =>

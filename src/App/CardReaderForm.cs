@@ -151,21 +151,21 @@ namespace App {
 		}
 
 		private async void AddFavouriteAsync(PriceTag tag) {
-			await AddItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
+			await AddItemAsync(tag.Id, tag.GetNameText(), tag.Unit);
 		}
 
 		private async void OpenGroupAsync(PriceTag tag) {
-			groupItemList.SetText(tag.GetValueText());
+			groupItemList.SetText(tag.GetNameText());
 			string request = string.Concat(WebPosKeyResource.GetString(7019), readerType, WebPosKeyResource.GetString(874), tag.Id);
 			await hub.Invoke(request, null, null, WebPosResource.GetInt(12136));
 		}
 
 		private async void AddGroupItemAsync(PriceTag tag) {
-			await AddItemAsync(tag.Id, tag.GetValueText(), tag.Unit);
+			await AddItemAsync(tag.Id, tag.GetNameText(), tag.Unit);
 		}
 
-		private async Task AddItemAsync(ushort itemId, string code, string name) {
-			itemTexts[itemId] = new TextPair { Primary = code, Secondary = name };
+		private async Task AddItemAsync(ushort itemId, string name, string unit) {
+			itemTexts[itemId] = new TextPair { Primary = name, Secondary = unit };
 			short count = quantity;
 			quantity = (short)WebPosResource.GetInt(12192);
 			decimal price;

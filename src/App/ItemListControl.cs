@@ -82,8 +82,8 @@ namespace App
 				{
 					var it = new PriceTag(Ctx);
 					it.Id = rec.Id;
-					it.SetNameText(rec.Code);
-					it.SetValueText(rec.Name);
+					it.SetCodeText(rec.Code);
+					it.SetNameText(rec.Name);
 					it.Unit = rec.Unit;
 					it.SetNameColor(color);
 					it.OnClickItem = OnClickItem;

@@ -9,8 +9,8 @@ namespace App
 	/// <summary>An item (or item group) button of an ItemListControl.</summary>
 	public sealed class PriceTag : Button
 	{
+		private string codeText = string.Empty;
 		private string nameText = string.Empty;
-		private string valueText = string.Empty;
 
 		public PriceTag(SynchronizationContext context)
 		{
@@ -24,18 +24,18 @@ namespace App
 		public string Unit { get; set; }
 		public Action<PriceTag> OnClickItem { get; set; }
 
-		public string GetValueText() => valueText;
+		public string GetNameText() => nameText;
+
+		public void SetCodeText(string text)
+		{
+			codeText = text;
+			Text = codeText + "\n" + nameText;
+		}
 
 		public void SetNameText(string text)
 		{
 			nameText = text;
-			Text = nameText + "\n" + valueText;
-		}
-
-		public void SetValueText(string text)
-		{
-			valueText = text;
-			Text = nameText + "\n" + valueText;
+			Text = codeText + "\n" + nameText;
 		}
 
 		public void SetNameColor(Color color) => ForeColor = color;
